@@ -67,7 +67,7 @@ namespace PelviRel.DocuShare
         /// <summary>Constructs an index field of Menu type.</summary>
         /// <param name="id">The DocuShare Id of the index field.</param>
         /// <param name="menuOptions">The string-array list of menu options.</param>
-        internal IndexField(string id, string[] menuOptions)
+        internal IndexField(string id, params string[] menuOptions)
             : this(id, id, false, PropertyType.Menu, false, false, 0, 0, 0, new List<string>(menuOptions))
         { }
 
