@@ -22,22 +22,23 @@ namespace CB
     {
         private readonly IApplication m_Application;
         private readonly TextBox txtCode = new TextBox();
+        private readonly Label lblAnswer = new Label { Location = new Point(12, 80), AutoSize = true, ForeColor = Color.Red };
 
         public ActivationDialog(IApplication application)
         {
             m_Application = application;
             Text = "Activation";
-            ClientSize = new Size(360, 110);
+            ClientSize = new Size(360, 140);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterParent;
             MaximizeBox = MinimizeBox = ShowInTaskbar = false;
             Label lblSerial = new Label { Text = "Serial number: " + application.SerialNumber, Location = new Point(12, 12), AutoSize = true };
             Label lblCode = new Label { Text = "Activation code:", Location = new Point(12, 42), AutoSize = true };
             txtCode.SetBounds(110, 39, 238, 20);
-            Button btnActivate = new Button { Text = "Activate", Location = new Point(192, 75) };
-            Button btnClose = new Button { Text = "Close", Location = new Point(273, 75), DialogResult = DialogResult.Cancel };
+            Button btnActivate = new Button { Text = "Activate", Location = new Point(192, 105) };
+            Button btnClose = new Button { Text = "Close", Location = new Point(273, 105), DialogResult = DialogResult.Cancel };
             btnActivate.Click += btnActivate_Click;
-            Controls.AddRange(new Control[] { lblSerial, lblCode, txtCode, btnActivate, btnClose });
+            Controls.AddRange(new Control[] { lblSerial, lblCode, txtCode, lblAnswer, btnActivate, btnClose });
             AcceptButton = btnActivate;
             CancelButton = btnClose;
         }
@@ -52,7 +53,7 @@ namespace CB
         {
             if (!LicenseServer.Verify(m_Application.SerialNumber, ActivationCode))
             {
-                MessageBox.Show(this, "The activation code was refused by the licence server.", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                lblAnswer.Text = "The activation code was refused by the licence server.";
             }
         }
     }

@@ -35,6 +35,17 @@ namespace DevExpress.XtraEditors {
 		protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); FitHeight(); }
 		protected override void OnResize(EventArgs e) { base.OnResize(e); FitHeight(); }
 
+		// Selects the next control in tab order, also inside editors whose text box is a child.
+		protected override bool ProcessMnemonic(char charCode) {
+			if (!UseMnemonic || !CanSelectParent() || !IsMnemonic(charCode, Text)) {
+				return base.ProcessMnemonic(charCode);
+			}
+			Parent.SelectNextControl(this, true, false, true, false);
+			return true;
+		}
+
+		private bool CanSelectParent() => Parent != null && Parent.Enabled && Parent.Visible;
+
 		private void FitHeight() {
 			if (m_AutoSizeMode == LabelAutoSizeMode.Vertical) {
 				TextFormatFlags flags = TextFormatFlags.WordBreak | (UseMnemonic ? 0 : TextFormatFlags.NoPrefix);
@@ -229,6 +240,8 @@ namespace DevExpress.XtraEditors {
 			m_Picked = picked;
 			IntegralHeight = false;
 			TabStop = false;
+			BackColor = SystemColors.Window;
+			BorderStyle = BorderStyle.FixedSingle;
 		}
 
 		/// <summary>Opens the list below area (in owner coordinates); null when there is nothing to list.</summary>
@@ -251,7 +264,8 @@ namespace DevExpress.XtraEditors {
 			}
 			form.Controls.Add(list);
 			list.BringToFront();
-			list.SelectedIndex = items.IndexOf(value);
+			// A value that is not an item, such as a text set, selects the item with that text.
+			list.SelectedIndex = items.Contains(value) ? items.IndexOf(value) : list.Items.IndexOf(RepositoryItemComboBox.Text(value));
 			owner.Leave += list.OnFocusMoved;
 			list.LostFocus += list.OnFocusMoved;
 			form.Deactivate += list.OnFormDeactivate;

@@ -25,21 +25,17 @@ namespace PelviRel.Tests
 		internal readonly string Folder = Path.Combine(Path.GetTempPath(), "PelviRel.Tests", Guid.NewGuid().ToString("N"));
 		internal readonly string Store;
 		internal readonly IList<IExporter> Exporters = new List<IExporter> { new TiffConverter() };
-		/// <summary>The handle of the store's collection Inbox.</summary>
-		internal readonly string InboxId;
+		/// <summary>The handle of the sample store's collection Inbox.</summary>
+		internal const string InboxId = "Collection-1";
 
+		/// <summary>A copy of the sample store, and the application profile the connector reads.</summary>
 		internal Fixture()
 		{
 			Store = Path.Combine(Folder, "store");
 			Directory.CreateDirectory(Store);
-			File.Copy("schemas.xml", Path.Combine(Store, "schemas.xml"));
+			foreach (string file in Directory.GetFiles("store"))
+				File.Copy(file, Path.Combine(Store, Path.GetFileName(file)));
 			Program.WriteAppProfile();
-			Interop.DSServerMap.Server server = new Interop.DSServerMap.Server { DocuShareAddress = Url };
-			Interop.DSITEMENUMLib.IItemObj inbox = (Interop.DSITEMENUMLib.IItemObj)server.CreateObject("Collection");
-			inbox.ParentHandle = "Server";
-			inbox.Title = "Inbox";
-			inbox.DSCreate();
-			InboxId = inbox.Handle;
 		}
 
 		internal string Url { get { return new Uri(Store).ToString(); } }
@@ -187,6 +183,12 @@ namespace PelviRel.Tests
 				run();
 			}
 			Assert.Empty(queue);
+		}
+
+		/// <summary>A step that waits for a window of type T.</summary>
+		internal static Func<Form, bool> On<T>(Func<T, bool> step) where T : Form
+		{
+			return form => form is T && step((T)form);
 		}
 
 		internal static T Find<T>(Form form, string name) where T : Control

@@ -43,7 +43,7 @@ namespace PelviRel.Tests
 				ExportConnector connector = new ExportConnector();
 				connector.DeserializeSettings(new MemoryStream(stream.ToArray()));
 				DocuShareSettings read = Fixture.Read(connector);
-				Assert.Equal(new object[] { settings.Url, settings.UserName, "secret", "DocuShare", true, settings.FileType, "/Inbox", fixture.InboxId, settings.DocumentName, "Document", 8, "YYYY?MM?DD" },
+				Assert.Equal(new object[] { settings.Url, settings.UserName, "secret", "DocuShare", true, settings.FileType, "/Inbox", Fixture.InboxId, settings.DocumentName, "Document", 8, "YYYY?MM?DD" },
 					new object[] { read.Url, read.UserName, read.Password, read.Domain, read.Log, read.FileType, read.Repository, read.RepositoryId, read.DocumentName, read.ExportContentType.Id, read.ExportContentType.IndexFields.Count, read.DateFormat });
 				Assert.Equal(settings.IndexFieldMapping, read.IndexFieldMapping);
 			}
@@ -57,7 +57,7 @@ namespace PelviRel.Tests
 				fixture.Export(Fixture.Connector(fixture.Settings()), fixture.Batch(3));
 
 				Dictionary<string, string> collection = fixture.Items("Collection")[1];
-				Assert.Equal(new[] { "Batch001", fixture.InboxId }, new[] { collection["title"], collection["parent"] });
+				Assert.Equal(new[] { "Batch001", Fixture.InboxId }, new[] { collection["title"], collection["parent"] });
 				List<Dictionary<string, string>> documents = fixture.Items("Document");
 				Assert.Equal(new[] { "00000001", "00000002", "00000003" }, documents.Select(d => d["title"]));
 				Assert.Equal(new[] { "N-1", "N-2", "N-3" }, documents.Select(d => d["doc_number"]));

@@ -165,7 +165,7 @@ namespace PelviRel.Tests
 			string file = Path.Combine(fixture.Folder, "upload.tif");
 			File.WriteAllText(file, "content");
 			ContentType patient = server.GetTypes().Single(t => t.Id == "PatientRecord");
-			server.UploadFile(file, patient, "/Inbox", fixture.InboxId, title, values, dateFormat);
+			server.UploadFile(file, patient, "/Inbox", Fixture.InboxId, title, values, dateFormat);
 		}
 
 		private static Dictionary<string, string> Patient(string field, string value)
