@@ -15,7 +15,7 @@ namespace DevExpress.XtraBars {
 		public BarItem Item { get; }
 	}
 
-	/// <summary>Owns the items of the pop-up menus and the controller of their hints.</summary>
+	// Owns the items of the pop-up menus and the controller of their hints.
 	public class BarManager : Component, ISupportInitialize {
 		public BarManager() { }
 		public BarManager(IContainer container) => container.Add(this);
@@ -25,22 +25,19 @@ namespace DevExpress.XtraBars {
 		public int MaxItemId { get; set; }
 		public ToolTipController ToolTipController { get; set; }
 
-		/// <summary>Links are always ready in the stand-in.</summary>
+		// Links are always ready in the stand-in.
 		public void ForceLinkCreate() { }
 
-		/// <summary>The controller set, or else a new one that stays set.</summary>
+		// The controller set, or else a new one that stays set.
 		public ToolTipController GetToolTipController() => ToolTipController ?? (ToolTipController = new ToolTipController());
 
 		public void BeginInit() { }
 		public void EndInit() { }
 	}
 
-	/// <summary>Where bars would dock; the stand-in has no bars, so it takes no room.</summary>
+	// Where bars would dock; the stand-in has no bars, so it takes no room.
 	public class BarDockControl : Control {
-		public BarDockControl() {
-			SetStyle(ControlStyles.Selectable, false);
-			TabStop = false;
-		}
+		public BarDockControl() => SetStyle(ControlStyles.Selectable, false);
 
 		protected override Size DefaultSize => Size.Empty;
 	}
@@ -63,13 +60,11 @@ namespace DevExpress.XtraBars {
 		public BarButtonItem(BarManager manager, string caption) : base(manager, caption) { }
 	}
 
-	/// <summary>An item that opens a sub-menu of its links.</summary>
 	public class BarSubItem : BarItem {
 		public BarSubItem(BarManager manager, string caption) : base(manager, caption) { }
 		public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
 	}
 
-	/// <summary>An item as placed in a menu.</summary>
 	public class BarItemLink {
 		internal BarItemLink(BarItem item, bool beginGroup) {
 			Item = item;
@@ -77,7 +72,7 @@ namespace DevExpress.XtraBars {
 		}
 
 		public BarItem Item { get; }
-		/// <summary>The stand-in only has menus, so every link is in one.</summary>
+		// The stand-in only has menus, so every link is in one.
 		public bool IsLinkInMenu => true;
 		internal bool BeginGroup { get; }
 	}
@@ -85,10 +80,8 @@ namespace DevExpress.XtraBars {
 	public class BarItemLinkCollection : IEnumerable<BarItemLink> {
 		private readonly List<BarItemLink> m_Links = new List<BarItemLink>();
 
-		public BarItemLink Add(BarItem item) => Add(item, false);
-
-		/// <summary>beginGroup puts a separator before the item.</summary>
-		public BarItemLink Add(BarItem item, bool beginGroup) {
+		// beginGroup puts a separator before the item.
+		public BarItemLink Add(BarItem item, bool beginGroup = false) {
 			BarItemLink link = new BarItemLink(item, beginGroup);
 			m_Links.Add(link);
 			return link;
@@ -98,7 +91,7 @@ namespace DevExpress.XtraBars {
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	/// <summary>A context menu of item links, built anew each time it is shown.</summary>
+	// A context menu of item links, built anew each time it is shown.
 	public class PopupMenu : Component, ISupportInitialize {
 		private ContextMenuStrip m_Menu;
 

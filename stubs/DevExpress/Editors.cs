@@ -1,5 +1,4 @@
-// Stand-in for the DevExpress WinForms controls, built on System.Windows.Forms: forms, buttons, labels,
-// group boxes and the text, check and combo box editors.
+// Stand-in for the DevExpress WinForms controls, built on System.Windows.Forms: forms, buttons and editors.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,13 +14,12 @@ namespace DevExpress.XtraEditors {
 
 	public class SimpleButton : Button { }
 
-	/// <summary>A group box with its Text as the caption.</summary>
 	public class GroupControl : GroupBox, ISupportInitialize {
 		public void BeginInit() { }
 		public void EndInit() { }
 	}
 
-	/// <summary>A label; Default fits its size to the text, Vertical wraps the text in its width.</summary>
+	// A label; Default fits its size to the text, Vertical wraps the text in its width.
 	public class LabelControl : Label {
 		private LabelAutoSizeMode m_AutoSizeMode;
 
@@ -37,14 +35,12 @@ namespace DevExpress.XtraEditors {
 
 		// Selects the next control in tab order, also inside editors whose text box is a child.
 		protected override bool ProcessMnemonic(char charCode) {
-			if (!UseMnemonic || !CanSelectParent() || !IsMnemonic(charCode, Text)) {
-				return base.ProcessMnemonic(charCode);
+			if (UseMnemonic && Parent != null && IsMnemonic(charCode, Text)) {
+				Parent.SelectNextControl(this, true, false, true, false);
+				return true;
 			}
-			Parent.SelectNextControl(this, true, false, true, false);
-			return true;
+			return base.ProcessMnemonic(charCode);
 		}
-
-		private bool CanSelectParent() => Parent != null && Parent.Enabled && Parent.Visible;
 
 		private void FitHeight() {
 			if (m_AutoSizeMode == LabelAutoSizeMode.Vertical) {
@@ -56,49 +52,46 @@ namespace DevExpress.XtraEditors {
 
 	public class CheckEdit : CheckBox {
 		public CheckEdit() => Properties.Changed += delegate { Text = Properties.Caption; };
-		/// <summary>Caption is the text beside the box.</summary>
 		public RepositoryItemCheckEdit Properties { get; } = new RepositoryItemCheckEdit();
 	}
 
-	/// <summary>A text box; EditValueChanged fires on every change of the text.</summary>
+	// A text box; EditValueChanged fires on every change of the text.
 	public class TextEdit : Control {
-		private readonly EditBox m_Box;
-
 		public TextEdit() : this(new RepositoryItemTextEdit()) { }
 
 		internal TextEdit(RepositoryItemTextEdit properties) {
 			// The box inside takes the focus and the tab stop.
 			SetStyle(ControlStyles.Selectable, false);
 			Properties = properties;
-			m_Box = new EditBox(this) { AutoSize = false, Dock = DockStyle.Fill };
-			m_Box.TextChanged += delegate { OnEditValueChanged(EventArgs.Empty); };
-			Controls.Add(m_Box);
+			Box = new EditBox(this) { AutoSize = false, Dock = DockStyle.Fill };
+			Box.TextChanged += delegate { OnEditValueChanged(EventArgs.Empty); };
+			Controls.Add(Box);
 			properties.Changed += delegate { ApplyProperties(); };
 			ApplyProperties();
 		}
 
 		public event EventHandler EditValueChanged;
 		public RepositoryItemTextEdit Properties { get; }
-		public override string Text { get => m_Box.Text; set => m_Box.Text = value; }
-		/// <summary>Setting it replaces the selection, or inserts at the caret.</summary>
-		public string SelectedText { get => m_Box.SelectedText; set => m_Box.SelectedText = value; }
-		public int SelectionStart { get => m_Box.SelectionStart; set => m_Box.SelectionStart = value; }
-		public int SelectionLength { get => m_Box.SelectionLength; set => m_Box.SelectionLength = value; }
-		internal TextBox Box => m_Box;
+		public override string Text { get => Box.Text; set => Box.Text = value; }
+		// Setting it replaces the selection, or inserts at the caret.
+		public string SelectedText { get => Box.SelectedText; set => Box.SelectedText = value; }
+		public int SelectionStart { get => Box.SelectionStart; set => Box.SelectionStart = value; }
+		public int SelectionLength { get => Box.SelectionLength; set => Box.SelectionLength = value; }
+		internal TextBox Box { get; }
 		protected override Size DefaultSize => new Size(100, 20);
 
-		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); m_Box.Focus(); }
+		protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); Box.Focus(); }
 
 		protected virtual void OnEditValueChanged(EventArgs e) => EditValueChanged?.Invoke(this, e);
 
 		protected virtual void ApplyProperties() {
-			m_Box.PasswordChar = Properties.PasswordChar;
-			m_Box.ReadOnly = Properties.ReadOnly;
+			Box.PasswordChar = Properties.PasswordChar;
+			Box.ReadOnly = Properties.ReadOnly;
 			Color foreColor = Properties.Appearance.ForeColor;
-			m_Box.ForeColor = foreColor.IsEmpty ? SystemColors.WindowText : foreColor;
+			Box.ForeColor = foreColor.IsEmpty ? SystemColors.WindowText : foreColor;
 		}
 
-		/// <summary>Lets a derived editor take a key before the box does; true when taken.</summary>
+		// Lets a derived editor take a key before the box does; true when taken.
 		internal virtual bool ProcessEditorKey(Keys keyData) => false;
 
 		private sealed class EditBox : TextBox {
@@ -108,10 +101,8 @@ namespace DevExpress.XtraEditors {
 		}
 	}
 
-	/// <summary>
-	/// A text box with a drop-down list of Properties.Items, opened by F4, Alt+Down or a click. Its value is
-	/// the picked item, or the text set or typed: a text that matches no item is kept, with SelectedIndex -1.
-	/// </summary>
+	// A text box with a drop-down list of Properties.Items, opened by F4, Alt+Down or a click. Its value is
+	// the picked item, or the text set or typed: a text that matches no item is kept, with SelectedIndex -1.
 	public class ComboBoxEdit : TextEdit {
 		private object m_EditValue;
 		private bool m_Showing;
@@ -127,7 +118,7 @@ namespace DevExpress.XtraEditors {
 		public event EventHandler SelectedIndexChanged;
 		public new RepositoryItemComboBox Properties => (RepositoryItemComboBox)base.Properties;
 		public override string Text { get => base.Text; set => SetEditValue(value); }
-		/// <summary>Index of the value in Properties.Items; -1 clears the value.</summary>
+		// Index of the value in Properties.Items; -1 clears the value.
 		public int SelectedIndex { get => Properties.Items.IndexOf(m_EditValue); set => SetEditValue(value < 0 ? null : Properties.Items[value]); }
 
 		public object SelectedItem {
@@ -137,7 +128,6 @@ namespace DevExpress.XtraEditors {
 
 		protected override void OnEditValueChanged(EventArgs e) {
 			if (!m_Showing) {
-				// Typed text becomes the value.
 				int before = SelectedIndex;
 				m_EditValue = Box.Text;
 				RaiseIfIndexChanged(before);
@@ -152,13 +142,6 @@ namespace DevExpress.XtraEditors {
 				Box.BackColor = SystemColors.Window;
 				Box.Cursor = Cursors.Default;
 			}
-		}
-
-		protected override void Dispose(bool disposing) {
-			if (disposing) {
-				m_Popup?.Close();
-			}
-			base.Dispose(disposing);
 		}
 
 		internal override bool ProcessEditorKey(Keys keyData) {
@@ -222,59 +205,49 @@ namespace DevExpress.XtraEditors {
 		}
 	}
 
-	/// <summary>
-	/// The drop-down list of a combo box or a tree list cell: a list box laid on the form by the owner's
-	/// area. The owner keeps the focus and passes the keys on; a click or Enter picks an item.
-	/// </summary>
+	// The drop-down list of a combo box or a tree list cell, laid on the form by the owner's area. It never
+	// takes the focus: the owner passes the keys on. A click or Enter picks an item.
 	internal sealed class PopupList : ListBox {
 		private readonly Control m_Owner;
-		private readonly Form m_Form;
 		private readonly List<object> m_Items;
 		private readonly Action<object> m_Picked;
-		private bool m_Closed;
+		private Form m_Form;
 
-		private PopupList(Control owner, Form form, List<object> items, Action<object> picked) {
+		private PopupList(Control owner, List<object> items, Action<object> picked) {
 			m_Owner = owner;
-			m_Form = form;
 			m_Items = items;
 			m_Picked = picked;
+			SetStyle(ControlStyles.Selectable, false);
 			IntegralHeight = false;
-			TabStop = false;
 			BackColor = SystemColors.Window;
 			BorderStyle = BorderStyle.FixedSingle;
 		}
 
-		/// <summary>Opens the list below area (in owner coordinates); null when there is nothing to list.</summary>
+		// Opens the list by area (in owner coordinates) to pick from items; null when there is none.
 		internal static PopupList Open(Control owner, Rectangle area, List<object> items, object value, int rows, Action<object> picked) {
-			Form form = owner.FindForm();
-			if (form == null || items.Count == 0) {
+			PopupList list = new PopupList(owner, items, picked) { m_Form = owner.FindForm() };
+			if (list.m_Form == null || items.Count == 0) {
 				return null;
 			}
-			PopupList list = new PopupList(owner, form, items, picked);
 			items.ForEach(item => list.Items.Add(RepositoryItemComboBox.Text(item)));
 			// Below the area when it fits, otherwise on the side with more room.
-			Rectangle at = form.RectangleToClient(owner.RectangleToScreen(area));
+			Rectangle at = list.m_Form.RectangleToClient(owner.RectangleToScreen(area));
 			int height = Math.Min(items.Count, Math.Max(1, rows)) * list.ItemHeight + 4;
-			int below = form.ClientSize.Height - at.Bottom;
-			if (height <= below || below >= at.Top) {
-				list.Bounds = new Rectangle(at.Left, at.Bottom, at.Width, Math.Min(height, below));
-			} else {
-				height = Math.Min(height, at.Top);
-				list.Bounds = new Rectangle(at.Left, at.Top - height, at.Width, height);
-			}
-			form.Controls.Add(list);
+			int below = list.m_Form.ClientSize.Height - at.Bottom;
+			height = Math.Min(height, Math.Max(below, at.Top));
+			list.Bounds = new Rectangle(at.Left, height <= below ? at.Bottom : at.Top - height, at.Width, height);
+			list.m_Form.Controls.Add(list);
 			list.BringToFront();
-			// A value that is not an item, such as a text set, selects the item with that text.
+			// A value that is not an item, as a text set, selects the item with its text.
 			list.SelectedIndex = items.Contains(value) ? items.IndexOf(value) : list.Items.IndexOf(RepositoryItemComboBox.Text(value));
-			owner.Leave += list.OnFocusMoved;
-			list.LostFocus += list.OnFocusMoved;
-			form.Deactivate += list.OnFormDeactivate;
+			owner.Leave += list.OnLeave;
+			list.m_Form.Deactivate += list.OnLeave;
 			return list;
 		}
 
-		internal static bool IsOpen(PopupList list) => list != null && !list.m_Closed;
+		internal static bool IsOpen(PopupList list) => list?.m_Form != null;
 
-		/// <summary>A key the owner got while the list is open; true when the list used it.</summary>
+		// A key the owner got; true when the list used it.
 		internal bool ProcessKey(Keys keyData) {
 			int page = Math.Max(1, ClientSize.Height / ItemHeight);
 			switch (keyData) {
@@ -290,34 +263,20 @@ namespace DevExpress.XtraEditors {
 		}
 
 		internal void Close() {
-			if (!m_Closed) {
-				m_Closed = true;
-				m_Owner.Leave -= OnFocusMoved;
-				m_Form.Deactivate -= OnFormDeactivate;
+			if (m_Form != null) {
+				m_Owner.Leave -= OnLeave;
+				m_Form.Deactivate -= OnLeave;
 				m_Form.Controls.Remove(this);
 				// Disposed later, as this may run in one of the list's own events.
 				m_Form.BeginInvoke(new MethodInvoker(Dispose));
-			}
-		}
-
-		protected override bool IsInputKey(Keys keyData) => keyData == Keys.Enter || keyData == Keys.Escape || base.IsInputKey(keyData);
-
-		protected override void OnKeyDown(KeyEventArgs e) {
-			if (e.KeyData == Keys.Enter) {
-				Pick(SelectedIndex);
-			} else if (e.KeyData == Keys.Escape) {
-				Close();
-				m_Owner.Focus();
-			} else {
-				base.OnKeyDown(e);
+				m_Form = null;
 			}
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e) {
 			base.OnMouseUp(e);
-			int index = IndexFromPoint(e.Location);
-			if (e.Button == MouseButtons.Left && index >= 0) {
-				Pick(index);
+			if (e.Button == MouseButtons.Left && IndexFromPoint(e.Location) >= 0) {
+				Pick(IndexFromPoint(e.Location));
 			}
 		}
 
@@ -328,21 +287,11 @@ namespace DevExpress.XtraEditors {
 
 		private void Pick(int index) {
 			Close();
-			m_Owner.Focus();
 			if (index >= 0) {
 				m_Picked(m_Items[index]);
 			}
 		}
 
-		private void OnFocusMoved(object sender, EventArgs e) {
-			// Checked once the focus has landed: moving between the owner and the list keeps it open.
-			m_Form.BeginInvoke(new MethodInvoker(delegate {
-				if (!m_Closed && !Focused && !m_Owner.ContainsFocus) {
-					Close();
-				}
-			}));
-		}
-
-		private void OnFormDeactivate(object sender, EventArgs e) => Close();
+		private void OnLeave(object sender, EventArgs e) => Close();
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress WinForms controls, built on System.Windows.Forms: look-and-feel settings.
 namespace DevExpress.LookAndFeel {
-	/// <summary>Remembers the skin name; the stand-in controls always draw in the system style.</summary>
+	// Remembers the skin name; the stand-in controls always draw in the system style.
 	public class UserLookAndFeel {
 		public static UserLookAndFeel Default { get; } = new UserLookAndFeel();
 		public string SkinName { get; private set; } = "DevExpress Style";

@@ -9,7 +9,6 @@ using DevExpress.LookAndFeel;
 namespace DevExpress.XtraEditors {
 	public class XtraMessageBoxArgs {
 		public XtraMessageBoxArgs(UserLookAndFeel lookAndFeel, IWin32Window owner, string text, string caption, DialogResult[] buttons, Icon icon, int defaultButtonIndex) {
-			LookAndFeel = lookAndFeel;
 			Owner = owner;
 			Text = text;
 			Caption = caption;
@@ -18,7 +17,6 @@ namespace DevExpress.XtraEditors {
 			DefaultButtonIndex = defaultButtonIndex;
 		}
 
-		public UserLookAndFeel LookAndFeel { get; }
 		public IWin32Window Owner { get; }
 		public string Text { get; }
 		public string Caption { get; }
@@ -27,11 +25,11 @@ namespace DevExpress.XtraEditors {
 		public int DefaultButtonIndex { get; }
 	}
 
-	/// <summary>The form of a message box: the icon, the text in a label and a row of buttons.</summary>
+	// The form of a message box: the icon, the text in a label and a row of buttons.
 	public class XtraMessageBoxForm : XtraForm {
 		private const int Space = 12;
 
-		/// <summary>Lays the message out on this form, shows it modally and returns the clicked button.</summary>
+		// Lays the message out on this form, shows it modally and returns the clicked button.
 		public DialogResult ShowMessageBoxDialog(XtraMessageBoxArgs message) {
 			Text = message.Caption ?? string.Empty;
 			FormBorderStyle = FormBorderStyle.FixedDialog;

@@ -1,5 +1,4 @@
-// Stand-in for the DevExpress WinForms controls, built on System.Windows.Forms: editor settings, shared by
-// an editor control and the tree list cells.
+// Stand-in for the DevExpress WinForms controls, built on System.Windows.Forms: editor settings.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,13 +13,13 @@ namespace DevExpress.XtraEditors.Controls {
 
 	public enum TextEditStyles { Standard, DisableTextEditor }
 
-	/// <summary>A button of an editor; a combo box always shows its drop-down button.</summary>
+	// A button of an editor; a combo box always shows its drop-down button.
 	public class EditorButton {
 		public EditorButton(ButtonPredefines kind) => Kind = kind;
 		public ButtonPredefines Kind { get; }
 	}
 
-	/// <summary>The items of a combo box: any objects, shown as ToString().</summary>
+	// The items of a combo box: any objects, shown as ToString().
 	public class ComboBoxItemCollection : Collection<object> {
 		public void AddRange(IEnumerable items) {
 			foreach (object item in items) {
@@ -31,7 +30,7 @@ namespace DevExpress.XtraEditors.Controls {
 }
 
 namespace DevExpress.XtraEditors.Repository {
-	/// <summary>Settings of an editor; the editor showing them follows every change.</summary>
+	// Settings of an editor; the editor showing them follows every change.
 	public class RepositoryItem : ISupportInitialize {
 		private bool m_ReadOnly;
 
@@ -62,12 +61,11 @@ namespace DevExpress.XtraEditors.Repository {
 
 		public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
 		public List<EditorButton> Buttons { get; } = new List<EditorButton>();
-		/// <summary>Lists the items in the order of their text.</summary>
 		public bool Sorted { get; set; }
 		public int DropDownRows { get; set; } = 7;
 		public TextEditStyles TextEditStyle { get => m_TextEditStyle; set { m_TextEditStyle = value; OnChanged(); } }
 
-		/// <summary>The items in the order the drop-down list shows them.</summary>
+		// The items in the order the drop-down list shows them.
 		internal List<object> ListItems() => Sorted ? Items.OrderBy(Text, StringComparer.CurrentCulture).ToList() : Items.ToList();
 
 		internal static string Text(object item) => item?.ToString() ?? string.Empty;

@@ -1,5 +1,4 @@
-// Stand-in for the DevExpress WinForms controls, built on System.Windows.Forms: an unbound tree list,
-// drawn row by row, whose combo box cells are edited through a drop-down list.
+// Stand-in for the DevExpress WinForms controls, built on System.Windows.Forms: an unbound tree list.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +25,7 @@ namespace DevExpress.XtraTreeList.Columns {
 		public bool ReadOnly { get; set; }
 	}
 
-	/// <summary>A column; the visible ones show in VisibleIndex order and share the width in proportion to Width.</summary>
+	// A column; the visible ones show in VisibleIndex order and share the width in proportion to Width.
 	public class TreeListColumn {
 		public string Name { get; set; }
 		public string FieldName { get; set; }
@@ -35,7 +34,7 @@ namespace DevExpress.XtraTreeList.Columns {
 		public int VisibleIndex { get; set; } = -1;
 		public int Width { get; set; } = 75;
 		public int MinWidth { get; set; } = 20;
-		/// <summary>A RepositoryItemComboBox lets the user pick the cell value from its items.</summary>
+		// A RepositoryItemComboBox lets the user pick the cell value from its items.
 		public RepositoryItem ColumnEdit { get; set; }
 		public UnboundColumnType UnboundType { get; set; }
 		public TreeListOptionsColumn OptionsColumn { get; } = new TreeListOptionsColumn();
@@ -50,7 +49,6 @@ namespace DevExpress.XtraTreeList.Nodes {
 		internal TreeListNodes(TreeList owner) => m_Owner = owner;
 
 		public int Count => m_Nodes.Count;
-		public TreeListNode this[int index] => m_Nodes[index];
 
 		public void Clear() {
 			m_Nodes.Clear();
@@ -79,9 +77,9 @@ namespace DevExpress.XtraTreeList.Nodes {
 		public int Id { get; }
 		public object Tag { get; set; }
 		public TreeListNodes Nodes { get; }
-		/// <summary>True shows the expand button before any child is added.</summary>
+		// True shows the expand button before any child is added.
 		public bool HasChildren { get => m_HasChildren || Nodes.Count > 0; set { m_HasChildren = value; m_Owner.Invalidate(); } }
-		/// <summary>Setting it true first raises the tree's BeforeExpand, which may fill Nodes.</summary>
+		// Setting it true first raises the tree's BeforeExpand, which may fill Nodes.
 		public bool Expanded { get => ExpandedState; set => m_Owner.SetExpanded(this, value); }
 		internal TreeListNode ParentNode { get; }
 		internal bool ExpandedState { get; set; }
@@ -109,38 +107,36 @@ namespace DevExpress.XtraTreeList {
 	public class BeforeExpandEventArgs : EventArgs {
 		public BeforeExpandEventArgs(TreeListNode node) => Node = node;
 		public TreeListNode Node { get; }
-		public bool CanExpand { get; set; } = true;
 	}
 
 	public class TreeListOptionsView {
 		public bool ShowFocusedFrame { get; set; } = true;
-		/// <summary>The stand-in draws no indicator column.</summary>
+		// The stand-in draws no indicator column.
 		public bool ShowIndicator { get; set; } = true;
-		/// <summary>False gives top-level nodes no expand button.</summary>
+		// False gives top-level nodes no expand button.
 		public bool ShowRoot { get; set; } = true;
 	}
 
 	public class TreeListOptionsBehavior {
-		/// <summary>The stand-in has no incremental search.</summary>
+		// The stand-in has no incremental search.
 		public bool AllowIncrementalSearch { get; set; }
 	}
 
 	public class TreeListOptionsMenu {
-		/// <summary>The stand-in has no column menu.</summary>
+		// The stand-in has no column menu.
 		public bool EnableColumnMenu { get; set; } = true;
 	}
 
-	/// <summary>
-	/// An unbound tree list: the column captions, then a row per shown node, indented with an expand button.
-	/// A click on a combo box cell, or F2, F4 or Alt+Down, opens its list. Arrows, Page Up/Down, Home and End
-	/// move; Left/Right, + and -, a click on the button or a double-click collapse and expand.
-	/// </summary>
+	// An unbound tree list: the column captions, then a row per shown node, indented with an expand button.
+	// A click on a combo box cell, or F2, F4 or Alt+Down, opens its list. Arrows, Page Up/Down, Home and End
+	// move; Left/Right, + and - or a click on the button collapse and expand.
 	public class TreeList : Control, ISupportInitialize {
 		private const int Indent = 16;
 		private const TextFormatFlags CellFormat = TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix;
-		private readonly VScrollBar m_ScrollBar = new VScrollBar { Visible = false, TabStop = false };
-		private readonly List<TreeListNode> m_Rows = new List<TreeListNode>();
-		private bool m_RowsValid;
+		private readonly VScrollBar m_ScrollBar = new VScrollBar { Visible = false };
+		private Rectangle m_Area;
+		private TreeListColumn[] m_Columns;
+		private int[] m_Lefts, m_Widths;
 		private int m_TopRow, m_NextId;
 		private TreeListNode m_FocusedNode;
 		private PopupList m_Popup;
@@ -154,17 +150,17 @@ namespace DevExpress.XtraTreeList {
 		}
 
 		public event BeforeExpandEventHandler BeforeExpand;
-		/// <summary>The columns; a node's values are in the same order.</summary>
+		// The columns; a node's values are in the same order.
 		public List<TreeListColumn> Columns { get; } = new List<TreeListColumn>();
 		public TreeListNodes Nodes { get; }
 		public List<RepositoryItem> RepositoryItems { get; } = new List<RepositoryItem>();
 		public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
 		public TreeListOptionsBehavior OptionsBehavior { get; } = new TreeListOptionsBehavior();
 		public TreeListOptionsMenu OptionsMenu { get; } = new TreeListOptionsMenu();
-		/// <summary>The parent id that appends a top-level node.</summary>
+		// The parent id that appends a top-level node.
 		public object RootValue => -1;
 
-		/// <summary>The row shown selected; the first top-level node gets it when none has it.</summary>
+		// The row shown selected; the first top-level node gets it when none has it.
 		public TreeListNode FocusedNode {
 			get => m_FocusedNode;
 			set { m_FocusedNode = value; ScrollIntoView(value); Invalidate(); }
@@ -172,74 +168,56 @@ namespace DevExpress.XtraTreeList {
 
 		private int RowHeight => Font.Height + 5;
 		private int HeaderHeight => Font.Height + 7;
-		private int VisibleRowCount => Math.Max(1, (ClientSize.Height - 2 - HeaderHeight) / RowHeight);
+		private int PageRows => Math.Max(1, (ClientSize.Height - 2 - HeaderHeight) / RowHeight);
 
-		/// <summary>Appends a node under the node with id parentNodeId, or at the top level for -1.</summary>
+		// Appends a node under the node with id parentNodeId, or at the top level for -1.
 		public TreeListNode AppendNode(object[] nodeData, int parentNodeId) => AppendNode(nodeData, parentNodeId, null);
 
 		public TreeListNode AppendNode(object[] nodeData, int parentNodeId, object tag) =>
-			AppendNode(nodeData, parentNodeId < 0 ? null : FindNode(Nodes, node => node.Id == parentNodeId), tag);
+			AppendNode(nodeData, Flatten(Nodes, false).FirstOrDefault(node => node.Id == parentNodeId), tag);
 
-		/// <summary>Appends a node under parentNode, or at the top level for null; nodeData holds its values.</summary>
+		// Appends a node under parentNode, or at the top level for null; nodeData holds its values.
 		public TreeListNode AppendNode(object[] nodeData, TreeListNode parentNode, object tag) {
 			object[] values = new object[Math.Max(Columns.Count, nodeData?.Length ?? 0)];
 			nodeData?.CopyTo(values, 0);
 			TreeListNode node = new TreeListNode(this, parentNode, m_NextId++, values, tag);
 			(parentNode?.Nodes ?? Nodes).Add(node);
-			if (m_FocusedNode == null && parentNode == null) {
-				m_FocusedNode = node;
-			}
+			m_FocusedNode = m_FocusedNode ?? (parentNode == null ? node : null);
 			OnNodesChanged();
 			return node;
 		}
 
-		/// <summary>The first node whose value in the column named fieldName equals cellValue, or null.</summary>
+		// The first node whose value in the column named fieldName equals cellValue, or null.
 		public TreeListNode FindNodeByFieldValue(string fieldName, object cellValue) {
 			TreeListColumn column = Columns.FirstOrDefault(c => c.FieldName == fieldName);
-			return column == null ? null : FindNode(Nodes, node => Equals(node.GetValue(column), cellValue));
+			return column == null ? null : Flatten(Nodes, false).FirstOrDefault(node => Equals(node.GetValue(column), cellValue));
 		}
 
-		/// <summary>The list redraws once it is idle anyway.</summary>
+		// The list only redraws when idle anyway.
 		public void BeginUnboundLoad() { }
 		public void EndUnboundLoad() { }
-
 		public void BeginInit() { }
 		public void EndInit() { }
 
 		internal void SetExpanded(TreeListNode node, bool expand) {
-			if (node.ExpandedState == expand) {
-				return;
-			}
-			BeforeExpandEventArgs e = new BeforeExpandEventArgs(node);
-			if (expand) {
-				BeforeExpand?.Invoke(this, e);
-			}
-			if (e.CanExpand) {
+			if (node.ExpandedState != expand) {
+				if (expand) {
+					BeforeExpand?.Invoke(this, new BeforeExpandEventArgs(node));
+				}
 				node.ExpandedState = expand;
+				// Collapsing a parent of the focused node moves the focus to it.
 				for (TreeListNode parent = m_FocusedNode?.ParentNode; !expand && parent != null; parent = parent.ParentNode) {
-					if (parent == node) {
-						m_FocusedNode = node;
-					}
+					m_FocusedNode = parent == node ? node : m_FocusedNode;
 				}
 				OnNodesChanged();
 			}
 		}
 
 		internal void OnNodesChanged() {
-			if (m_FocusedNode != null && FindNode(Nodes, node => node == m_FocusedNode) == null) {
-				m_FocusedNode = null;
-			}
-			m_RowsValid = false;
+			m_FocusedNode = Flatten(Nodes, false).Contains(m_FocusedNode) ? m_FocusedNode : null;
 			m_Popup?.Close();
 			UpdateScrollBar();
 			Invalidate();
-		}
-
-		protected override void Dispose(bool disposing) {
-			if (disposing) {
-				m_Popup?.Close();
-			}
-			base.Dispose(disposing);
 		}
 
 		protected override void OnResize(EventArgs e) { base.OnResize(e); UpdateScrollBar(); }
@@ -248,46 +226,48 @@ namespace DevExpress.XtraTreeList {
 
 		protected override void OnPaint(PaintEventArgs e) {
 			Graphics g = e.Graphics;
-			Rectangle area = GetLayout(out TreeListColumn[] columns, out int[] lefts, out int[] widths);
+			Arrange();
 			Color text = Enabled ? SystemColors.WindowText : SystemColors.GrayText;
-			g.FillRectangle(SystemBrushes.Control, area.Left, area.Top, area.Width, HeaderHeight);
-			for (int i = 0; i < columns.Length; i++) {
-				Rectangle cell = new Rectangle(lefts[i], area.Top, widths[i], HeaderHeight - 1);
+			g.FillRectangle(SystemBrushes.Control, m_Area.Left, m_Area.Top, m_Area.Width, HeaderHeight);
+			g.DrawLine(SystemPens.ControlDark, m_Area.Left, m_Area.Top + HeaderHeight - 1, m_Area.Right, m_Area.Top + HeaderHeight - 1);
+			for (int i = 0; i < m_Columns.Length; i++) {
+				Rectangle cell = new Rectangle(m_Lefts[i], m_Area.Top, m_Widths[i], HeaderHeight - 1);
 				g.DrawLine(SystemPens.ControlDark, cell.Right - 1, cell.Top + 2, cell.Right - 1, cell.Bottom - 2);
-				TextRenderer.DrawText(g, columns[i].Caption ?? columns[i].FieldName, Font, Rectangle.Inflate(cell, -4, 0), text, CellFormat);
+				TextRenderer.DrawText(g, m_Columns[i].Caption ?? m_Columns[i].FieldName, Font, Rectangle.Inflate(cell, -4, 0), text, CellFormat);
 			}
-			g.DrawLine(SystemPens.ControlDark, area.Left, area.Top + HeaderHeight - 1, area.Right, area.Top + HeaderHeight - 1);
-			g.SetClip(Rectangle.FromLTRB(area.Left, area.Top + HeaderHeight, area.Right, area.Bottom));
 			List<TreeListNode> rows = Rows();
-			for (int index = m_TopRow; index < rows.Count && index - m_TopRow < VisibleRowCount + 1; index++) {
+			for (int index = m_TopRow; index < Math.Min(rows.Count, m_TopRow + PageRows + 1); index++) {
 				TreeListNode node = rows[index];
-				Rectangle row = new Rectangle(area.Left, area.Top + HeaderHeight + (index - m_TopRow) * RowHeight, area.Width, RowHeight);
-				bool active = node == m_FocusedNode && Focused;
-				if (node == m_FocusedNode) {
+				Rectangle row = new Rectangle(m_Area.Left, RowTop(index), m_Area.Width, RowHeight);
+				bool focused = node == m_FocusedNode, active = focused && Focused;
+				if (focused) {
 					g.FillRectangle(active ? SystemBrushes.Highlight : SystemBrushes.ControlLight, row);
 				}
-				for (int i = 0; i < columns.Length; i++) {
-					Rectangle cell = Rectangle.FromLTRB(lefts[i] + 3, row.Top, lefts[i] + widths[i] - 3, row.Bottom);
-					int steps = Steps(node);
-					if (i == 0 && steps > 0) {
-						if (node.HasChildren) {
-							DrawExpandButton(g, new Rectangle(cell.Left + (steps - 1) * Indent, row.Top + (row.Height - 9) / 2, 9, 9), node.Expanded);
+				for (int i = 0; i < m_Columns.Length; i++) {
+					int steps = i == 0 ? Steps(node) : 0;
+					Rectangle cell = Rectangle.FromLTRB(m_Lefts[i] + 3 + steps * Indent, row.Top, m_Lefts[i] + m_Widths[i] - 3, row.Bottom);
+					if (steps > 0 && node.HasChildren) {
+						// A box with a plus, or a minus when expanded.
+						Rectangle box = new Rectangle(cell.Left - Indent, row.Top + (row.Height - 9) / 2, 8, 8);
+						g.FillRectangle(SystemBrushes.Window, box);
+						g.DrawRectangle(SystemPens.ControlDark, box);
+						g.DrawLine(SystemPens.ControlText, box.Left + 2, box.Top + 4, box.Right - 2, box.Top + 4);
+						if (!node.Expanded) {
+							g.DrawLine(SystemPens.ControlText, box.Left + 4, box.Top + 2, box.Left + 4, box.Bottom - 2);
 						}
-						cell = Rectangle.FromLTRB(cell.Left + steps * Indent, cell.Top, cell.Right, cell.Bottom);
 					}
-					if (node == m_FocusedNode && ComboOf(columns[i]) != null) {
+					if (focused && ComboOf(m_Columns[i]) != null) {
 						ControlPaint.DrawComboButton(g, new Rectangle(cell.Right - 14, cell.Top + 1, 17, cell.Height - 3), Enabled ? ButtonState.Normal : ButtonState.Inactive);
 						cell.Width -= 17;
 					}
-					TextRenderer.DrawText(g, CellText(node, columns[i]), Font, cell, active ? SystemColors.HighlightText : text, CellFormat);
-					g.DrawLine(SystemPens.Control, lefts[i] + widths[i] - 1, row.Top, lefts[i] + widths[i] - 1, row.Bottom - 1);
+					TextRenderer.DrawText(g, node.GetValue(m_Columns[i])?.ToString(), Font, cell, active ? SystemColors.HighlightText : text, CellFormat);
+					g.DrawLine(SystemPens.Control, m_Lefts[i] + m_Widths[i] - 1, row.Top, m_Lefts[i] + m_Widths[i] - 1, row.Bottom - 1);
 				}
 				g.DrawLine(SystemPens.Control, row.Left, row.Bottom - 1, row.Right, row.Bottom - 1);
 				if (active && OptionsView.ShowFocusedFrame) {
 					ControlPaint.DrawFocusRectangle(g, row);
 				}
 			}
-			g.ResetClip();
 			ControlPaint.DrawBorder(g, ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
 		}
 
@@ -302,13 +282,6 @@ namespace DevExpress.XtraTreeList {
 				} else if (ComboOf(column) != null) {
 					OpenEditor(node, column);
 				}
-			}
-		}
-
-		protected override void OnMouseDoubleClick(MouseEventArgs e) {
-			base.OnMouseDoubleClick(e);
-			if (e.Button == MouseButtons.Left && HitTest(e.Location, out TreeListNode node, out TreeListColumn column, out bool onButton) && !onButton && ComboOf(column) == null) {
-				node.Expanded = !node.Expanded;
 			}
 		}
 
@@ -327,9 +300,9 @@ namespace DevExpress.XtraTreeList {
 				if (m_Popup.ProcessKey(keyData)) {
 					return true;
 				}
-			} else if ((keyData == Keys.F2 || keyData == Keys.F4 || keyData == (Keys.Alt | Keys.Down)) && m_FocusedNode != null) {
-				GetLayout(out TreeListColumn[] columns, out int[] lefts, out int[] widths);
-				TreeListColumn column = columns.FirstOrDefault(c => ComboOf(c) != null);
+			} else if (m_FocusedNode != null && (keyData == Keys.F2 || keyData == Keys.F4 || keyData == (Keys.Alt | Keys.Down))) {
+				Arrange();
+				TreeListColumn column = m_Columns.FirstOrDefault(c => ComboOf(c) != null);
 				if (column != null) {
 					OpenEditor(m_FocusedNode, column);
 					return true;
@@ -340,148 +313,107 @@ namespace DevExpress.XtraTreeList {
 
 		protected override void OnKeyDown(KeyEventArgs e) {
 			base.OnKeyDown(e);
-			int index = Rows().IndexOf(m_FocusedNode);
-			TreeListNode node = m_FocusedNode;
-			e.Handled = true;
+			List<TreeListNode> rows = Rows();
+			int index = rows.IndexOf(m_FocusedNode);
 			switch (e.KeyData) {
-				case Keys.Up: MoveFocus(index - 1); break;
-				case Keys.Down: MoveFocus(index + 1); break;
-				case Keys.PageUp: MoveFocus(index - VisibleRowCount); break;
-				case Keys.PageDown: MoveFocus(index + VisibleRowCount); break;
-				case Keys.Home: MoveFocus(0); break;
-				case Keys.End: MoveFocus(m_Rows.Count - 1); break;
-				case Keys.Right:
-				case Keys.Add:
-					if (node != null && !node.Expanded && node.HasChildren) {
-						node.Expanded = true;
-					} else if (node != null && e.KeyData == Keys.Right && node.Nodes.Count > 0) {
-						FocusedNode = node.Nodes[0];
-					}
-					break;
-				case Keys.Left:
-				case Keys.Subtract:
-					if (node != null && node.Expanded) {
-						node.Expanded = false;
-					} else if (node?.ParentNode != null && e.KeyData == Keys.Left) {
-						FocusedNode = node.ParentNode;
-					}
-					break;
-				default: e.Handled = false; break;
+				case Keys.Up: MoveFocus(rows, index - 1); break;
+				case Keys.Down: MoveFocus(rows, index + 1); break;
+				case Keys.PageUp: MoveFocus(rows, index - PageRows); break;
+				case Keys.PageDown: MoveFocus(rows, index + PageRows); break;
+				case Keys.Home: MoveFocus(rows, 0); break;
+				case Keys.End: MoveFocus(rows, rows.Count - 1); break;
+				case Keys.Right: case Keys.Add: Expand(m_FocusedNode, true, e.KeyData == Keys.Right); break;
+				case Keys.Left: case Keys.Subtract: Expand(m_FocusedNode, false, e.KeyData == Keys.Left); break;
 			}
 		}
 
-		private static TreeListNode FindNode(TreeListNodes nodes, Func<TreeListNode, bool> match) {
-			foreach (TreeListNode node in nodes) {
-				TreeListNode found = match(node) ? node : FindNode(node.Nodes, match);
-				if (found != null) {
-					return found;
-				}
-			}
-			return null;
-		}
-
-		private static string CellText(TreeListNode node, TreeListColumn column) => node.GetValue(column)?.ToString() ?? string.Empty;
+		// The nodes top to bottom; with shownOnly, only those whose parents are expanded.
+		private static IEnumerable<TreeListNode> Flatten(TreeListNodes nodes, bool shownOnly) =>
+			nodes.SelectMany(node => new[] { node }.Concat(shownOnly && !node.Expanded ? new TreeListNode[0] : Flatten(node.Nodes, shownOnly)));
 
 		private static RepositoryItemComboBox ComboOf(TreeListColumn column) {
 			RepositoryItemComboBox combo = column?.ColumnEdit as RepositoryItemComboBox;
 			return combo != null && column.OptionsColumn.AllowEdit && !column.OptionsColumn.ReadOnly && !combo.ReadOnly ? combo : null;
 		}
 
-		private static void DrawExpandButton(Graphics g, Rectangle box, bool expanded) {
-			g.FillRectangle(SystemBrushes.Window, box);
-			g.DrawRectangle(SystemPens.ControlDark, box);
-			g.DrawLine(SystemPens.ControlText, box.Left + 2, box.Top + 4, box.Right - 2, box.Top + 4);
-			if (!expanded) {
-				g.DrawLine(SystemPens.ControlText, box.Left + 4, box.Top + 2, box.Left + 4, box.Bottom - 2);
-			}
-		}
+		private List<TreeListNode> Rows() => Flatten(Nodes, true).ToList();
 
-		/// <summary>Indent steps before a node's text in the first column.</summary>
+		// Indent steps before a node's text in the first column; the last one holds its expand button.
 		private int Steps(TreeListNode node) => node.Level + (OptionsView.ShowRoot ? 1 : 0);
 
-		/// <summary>The shown nodes, top to bottom.</summary>
-		private List<TreeListNode> Rows() {
-			if (!m_RowsValid) {
-				m_Rows.Clear();
-				AddRows(Nodes);
-				m_RowsValid = true;
-			}
-			return m_Rows;
-		}
+		private int RowTop(int index) => m_Area.Top + HeaderHeight + (index - m_TopRow) * RowHeight;
 
-		private void AddRows(TreeListNodes nodes) {
-			foreach (TreeListNode node in nodes) {
-				m_Rows.Add(node);
-				if (node.Expanded) {
-					AddRows(node.Nodes);
-				}
+		// Lays out the area inside the border and the scroll bar, and the visible columns across it.
+		private void Arrange() {
+			m_Area = Rectangle.Inflate(ClientRectangle, -1, -1);
+			m_Area.Width -= m_ScrollBar.Visible ? m_ScrollBar.Width : 0;
+			m_Columns = Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex < 0 ? int.MaxValue : c.VisibleIndex).ToArray();
+			m_Lefts = new int[m_Columns.Length];
+			m_Widths = new int[m_Columns.Length];
+			int total = m_Columns.Sum(c => Math.Max(1, c.Width));
+			for (int i = 0, left = m_Area.Left; i < m_Columns.Length; left += m_Widths[i++]) {
+				// As with auto width, the columns share the width by their Width; the last takes the rest.
+				m_Lefts[i] = left;
+				m_Widths[i] = i == m_Columns.Length - 1 ? m_Area.Right - left : Math.Max(m_Columns[i].MinWidth, m_Area.Width * Math.Max(1, m_Columns[i].Width) / total);
 			}
-		}
-
-		/// <summary>The area inside the border and the scroll bar, and where the visible columns lie in it.</summary>
-		private Rectangle GetLayout(out TreeListColumn[] columns, out int[] lefts, out int[] widths) {
-			Rectangle area = Rectangle.Inflate(ClientRectangle, -1, -1);
-			area.Width -= m_ScrollBar.Visible ? m_ScrollBar.Width : 0;
-			columns = Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex < 0 ? int.MaxValue : c.VisibleIndex).ToArray();
-			int total = columns.Sum(c => Math.Max(1, c.Width));
-			lefts = new int[columns.Length];
-			widths = new int[columns.Length];
-			for (int i = 0, left = area.Left; i < columns.Length; left += widths[i++]) {
-				lefts[i] = left;
-				widths[i] = i == columns.Length - 1 ? area.Right - left : Math.Max(columns[i].MinWidth, area.Width * Math.Max(1, columns[i].Width) / total);
-			}
-			return area;
 		}
 
 		private bool HitTest(Point point, out TreeListNode node, out TreeListColumn column, out bool onButton) {
-			Rectangle area = GetLayout(out TreeListColumn[] columns, out int[] lefts, out int[] widths);
-			int top = area.Top + HeaderHeight;
-			int row = point.Y < top ? -1 : m_TopRow + (point.Y - top) / RowHeight;
-			bool hit = area.Contains(point) && row >= 0 && row < Rows().Count;
-			node = hit ? m_Rows[row] : null;
-			int i = Array.FindIndex(lefts, left => left > point.X) - 1;
-			i = i == -2 ? columns.Length - 1 : i;
-			column = hit && i >= 0 ? columns[i] : null;
-			int steps = hit ? Steps(node) : 0;
-			onButton = i == 0 && steps > 0 && node.HasChildren && point.X >= lefts[0] + 3 + (steps - 1) * Indent - 3 && point.X < lefts[0] + 3 + steps * Indent - 4;
+			Arrange();
+			List<TreeListNode> rows = Rows();
+			int index = point.Y < RowTop(m_TopRow) ? -1 : m_TopRow + (point.Y - RowTop(m_TopRow)) / RowHeight;
+			int i = m_Lefts.Count(left => left <= point.X) - 1;
+			bool hit = m_Area.Contains(point) && index >= 0 && index < rows.Count && i >= 0;
+			node = hit ? rows[index] : null;
+			column = hit ? m_Columns[i] : null;
+			int buttonLeft = hit ? m_Lefts[0] + (Steps(node) - 1) * Indent : 0;
+			onButton = hit && i == 0 && Steps(node) > 0 && node.HasChildren && buttonLeft <= point.X && point.X < buttonLeft + Indent;
 			return hit;
 		}
 
 		private void UpdateScrollBar() {
 			int count = Rows().Count;
-			m_TopRow = Math.Max(0, Math.Min(m_TopRow, count - VisibleRowCount));
+			m_TopRow = Math.Max(0, Math.Min(m_TopRow, count - PageRows));
 			Rectangle inside = Rectangle.Inflate(ClientRectangle, -1, -1);
 			m_ScrollBar.Bounds = new Rectangle(inside.Right - m_ScrollBar.Width, inside.Top, m_ScrollBar.Width, inside.Height);
-			if (count > VisibleRowCount) {
+			if (count > PageRows) {
 				m_ScrollBar.Maximum = count - 1;
-				m_ScrollBar.LargeChange = VisibleRowCount;
+				m_ScrollBar.LargeChange = PageRows;
 				m_ScrollBar.Value = m_TopRow;
 			}
-			m_ScrollBar.Visible = count > VisibleRowCount;
+			m_ScrollBar.Visible = count > PageRows;
 		}
 
 		private void ScrollIntoView(TreeListNode node) {
 			int index = Rows().IndexOf(node);
 			if (index >= 0) {
-				m_TopRow = Math.Min(index, Math.Max(m_TopRow, index - VisibleRowCount + 1));
+				m_TopRow = Math.Min(index, Math.Max(m_TopRow, index - PageRows + 1));
 				UpdateScrollBar();
 			}
 		}
 
-		private void MoveFocus(int index) {
-			if (Rows().Count > 0) {
-				FocusedNode = m_Rows[Math.Max(0, Math.Min(m_Rows.Count - 1, index))];
+		private void MoveFocus(List<TreeListNode> rows, int index) {
+			if (rows.Count > 0) {
+				FocusedNode = rows[Math.Max(0, Math.Min(rows.Count - 1, index))];
+			}
+		}
+
+		// Expands or collapses node; if it already is, step moves the focus to its first child or its parent.
+		private void Expand(TreeListNode node, bool expand, bool step) {
+			if (node?.Expanded == !expand && (node.HasChildren || !expand)) {
+				node.Expanded = expand;
+			} else if (node != null && step) {
+				FocusedNode = (expand ? node.Nodes.FirstOrDefault() : node.ParentNode) ?? node;
 			}
 		}
 
 		private void OpenEditor(TreeListNode node, TreeListColumn column) {
 			ScrollIntoView(node);
-			Rectangle area = GetLayout(out TreeListColumn[] columns, out int[] lefts, out int[] widths);
-			int i = Array.IndexOf(columns, column);
-			int top = area.Top + HeaderHeight + (Rows().IndexOf(node) - m_TopRow) * RowHeight;
+			Arrange();
+			int i = Array.IndexOf(m_Columns, column);
 			RepositoryItemComboBox combo = ComboOf(column);
-			m_Popup = PopupList.Open(this, new Rectangle(lefts[i], top, widths[i], RowHeight), combo.ListItems(), node.GetValue(column), combo.DropDownRows,
-				value => node.SetValue(column, value));
+			m_Popup = PopupList.Open(this, new Rectangle(m_Lefts[i], RowTop(Rows().IndexOf(node)), m_Widths[i], RowHeight), combo.ListItems(), node.GetValue(column),
+				combo.DropDownRows, value => node.SetValue(column, value));
 		}
 	}
 }

@@ -3,19 +3,19 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace DevExpress.Utils {
 	public enum ToolTipLocation { Default, RightBottom }
 
-	/// <summary>Colors of an editor; Color.Empty keeps the system color.</summary>
+	// Colors of an editor; Color.Empty keeps the system color.
 	public class AppearanceObject {
 		private Color m_ForeColor;
 		internal event EventHandler Changed;
 		public Color ForeColor { get => m_ForeColor; set { m_ForeColor = value; Changed?.Invoke(this, EventArgs.Empty); } }
 	}
 
-	/// <summary>The lines of a hint.</summary>
 	public class SuperToolTip {
 		public List<string> Items { get; } = new List<string>();
 	}
@@ -25,7 +25,7 @@ namespace DevExpress.Utils {
 		public ToolTipLocation ToolTipLocation { get; set; }
 	}
 
-	/// <summary>Shows one hint at a time by the mouse pointer, over the active form.</summary>
+	// Shows one hint at a time by the mouse pointer, over the active (or last shown) form.
 	public class ToolTipController : Component {
 		private readonly ToolTip m_ToolTip = new ToolTip();
 		private Form m_ShownOn;
@@ -33,12 +33,11 @@ namespace DevExpress.Utils {
 		public ToolTipController() { }
 		public ToolTipController(IContainer container) => container.Add(this);
 
-		/// <summary>Milliseconds the hint stays up.</summary>
 		public int AutoPopDelay { get; set; } = 5000;
 
 		public void ShowHint(ToolTipControllerShowEventArgs e) {
 			HideHint();
-			m_ShownOn = Form.ActiveForm;
+			m_ShownOn = Form.ActiveForm ?? Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Visible);
 			if (m_ShownOn != null && e.SuperTip != null && e.SuperTip.Items.Count > 0) {
 				Point at = Cursor.Position;
 				at.Offset(e.ToolTipLocation == ToolTipLocation.RightBottom ? 16 : 0, 20);

@@ -67,9 +67,9 @@ namespace PelviRel.Tests
 					Ui.On<BrowseFolderDialog>(d =>
 					{
 						TreeList folders = Ui.Find<TreeList>(d, "lstFolders");
-						if (0 == folders.Nodes.Count || 0 == folders.Nodes[0].Nodes.Count)
+						if (0 == folders.Nodes.Count || 0 == folders.Nodes.First().Nodes.Count)
 							return false;
-						folders.FocusedNode = folders.Nodes[0].Nodes[0];
+						folders.FocusedNode = folders.Nodes.First().Nodes.First();
 						return Ui.Click(d, "btnOK");
 					}),
 					Ui.On<SetupDialog>(d =>
