@@ -196,31 +196,19 @@ namespace Interop.DSITEMENUMLib
             return Success;
         }
 
+        /// <summary>
+        /// The values of a menu property, the one kind that is read back (OO_EnumPropValuesType).
+        /// </summary>
         public object get_CustomProp(string id, int type)
         {
             object value;
             this.m_Custom.TryGetValue(id, out value);
-            string text = value as string;
-            switch ((EnumPropertyObjectType)type)
+            if (!(value is PropValues))
             {
-                case EnumPropertyObjectType.OO_EnumPropValuesType:
-                    if (!(value is PropValues))
-                    {
-                        value = new PropValues(text);
-                        this.m_Custom[id] = value;
-                    }
-                    return value;
-                case EnumPropertyObjectType.OO_PropIntegerType:
-                    return null == text ? null : (object)int.Parse(text, CultureInfo.InvariantCulture);
-                case EnumPropertyObjectType.OO_PropFloatType:
-                    return null == text ? null : (object)double.Parse(text, CultureInfo.InvariantCulture);
-                case EnumPropertyObjectType.OO_PropBooleanType:
-                    return null == text ? null : (object)bool.Parse(text);
-                case EnumPropertyObjectType.OO_PropDateType:
-                    return null == text ? null : (object)DateTime.ParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture);
-                default:
-                    return text;
+                value = new PropValues(value as string);
+                this.m_Custom[id] = value;
             }
+            return value;
         }
 
         public void set_CustomProp(string id, int type, ref object value)
