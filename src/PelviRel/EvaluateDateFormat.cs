@@ -21,12 +21,6 @@ namespace PelviRel
 				Text("YYYY", "Year (YYYY)", "", "Four-digit year."),
 				Text("?", "Any Character (?)", "", "Any separator character."),
 				new EvaluateOption(-1, "", "", "", "", "", "", ""),
-				Text("DD?MM?YYYY", "DD?MM?YYYY", "Formats", "For example 31.12.2024."),
-				Text("MM?DD?YYYY", "MM?DD?YYYY", "Formats", "For example 12/31/2024."),
-				Text("YYYY?MM?DD", "YYYY?MM?DD", "Formats", "For example 2024-12-31."),
-				Text("DDMMYYYY", "DDMMYYYY", "Formats", "For example 31122024."),
-				Text("YYYYMMDD", "YYYYMMDD", "Formats", "For example 20241231."),
-				new EvaluateOption(-1, "", "", "", "", "", "", ""),
 				Text("", "Clear", "", "Clears the date format.")
 			};
 		}

@@ -39,7 +39,6 @@ namespace PelviRel
 				options.Add(Tag("<IndexValue" + i + ">", "Index Value " + i, "Index Values", "The value of this index field of the document."));
 			options.Add(new EvaluateOption(-1, "", "", "", "", "", "", ""));
 			options.Add(new EvaluateOption(0, "", "\\", "", "Collection Separator (\\)", "", "", "Separates a sub-collection from the title."));
-			options.Add(Tag("<Quote>", "Quote", "", "A quotation mark."));
 			m_Options = options.ToArray();
 		}
 
@@ -84,7 +83,6 @@ namespace PelviRel
 				case "<Hour>": return m_Now.ToString("HH");
 				case "<Minute>": return m_Now.ToString("mm");
 				case "<Second>": return m_Now.ToString("ss");
-				case "<Quote>": return "\"";
 			}
 			int number;
 			if (tag.StartsWith("<IndexValue") && int.TryParse(tag.Substring(11).TrimEnd('>'), out number) && 1 <= number && number <= IndexValueCount)

@@ -17,7 +17,6 @@ namespace DevExpress.XtraBars {
 
 	// Owns the items of the pop-up menus and the controller of their hints.
 	public class BarManager : Component, ISupportInitialize {
-		public BarManager() { }
 		public BarManager(IContainer container) => container.Add(this);
 
 		public Control Form { get; set; }
@@ -95,7 +94,6 @@ namespace DevExpress.XtraBars {
 	public class PopupMenu : Component, ISupportInitialize {
 		private ContextMenuStrip m_Menu;
 
-		public PopupMenu() { }
 		public PopupMenu(IContainer container) => container.Add(this);
 
 		public BarManager Manager { get; set; }

@@ -15,8 +15,7 @@ namespace DevExpress.XtraEditors.Controls {
 
 	// A button of an editor; a combo box always shows its drop-down button.
 	public class EditorButton {
-		public EditorButton(ButtonPredefines kind) => Kind = kind;
-		public ButtonPredefines Kind { get; }
+		public EditorButton(ButtonPredefines kind) { }
 	}
 
 	// The items of a combo box: any objects, shown as ToString().

@@ -147,14 +147,23 @@ namespace PelviRel.Tests
 			}
 		}
 
+		private static IEnumerable<BarItem> Entries(IEnumerable<BarItemLink> links)
+		{
+			foreach (BarItemLink link in links)
+				foreach (BarItem item in link.Item is BarSubItem ? Entries(((BarSubItem)link.Item).ItemLinks) : new[] { link.Item })
+					yield return item;
+		}
+
 		[Fact]
 		public void MenusInsertTheTagsAndTheDateFormats()
 		{
-			BarManager manager = new BarManager();
-			PopupMenu titleMenu = new PopupMenu { Manager = manager }, dateMenu = new PopupMenu { Manager = manager };
-			EvaluateDocumentName.Instance.UpdateMenu(titleMenu, delegate { }, new List<string> { "Customer", "Amount" });
+			System.ComponentModel.Container components = new System.ComponentModel.Container();
+			BarManager manager = new BarManager(components);
+			PopupMenu titleMenu = new PopupMenu(components) { Manager = manager }, dateMenu = new PopupMenu(components) { Manager = manager };
+			EvaluateDocumentName title = EvaluateDocumentName.Instance;
+			title.UpdateMenu(titleMenu, delegate { }, new List<string> { "Customer", "Amount" });
 			EvaluateDateFormat.Instance.UpdateMenu(dateMenu, delegate { });
-			Assert.Equal(new[] { "Batch Name", "Document Number", "Document Number (8 digits)", "Page Count", "Export Start", "Date/Time", "Index Values", "Collection Separator (/)", "Quote" }, titleMenu.ItemLinks.Select(l => l.Item.Caption));
+			Assert.Equal(new[] { "Batch Name", "Document Number", "Document Number (8 digits)", "Page Count", "Export Start", "Date/Time", "Index Values", "Collection Separator (/)" }, titleMenu.ItemLinks.Select(l => l.Item.Caption));
 			BarSubItem indexValues = (BarSubItem)titleMenu.ItemLinks.Single(l => "Index Values" == l.Item.Caption).Item;
 			Assert.Equal(new[] { "Customer", "Amount" }, indexValues.ItemLinks.Select(l => l.Item.Caption));
 
@@ -162,15 +171,20 @@ namespace PelviRel.Tests
 			text.SelectionStart = 5;
 			EvaluateText.UpdateText(text, indexValues.ItemLinks.Last().Item);
 			Assert.Equal("Scan {Amount}", text.Text);
-			Assert.Equal("\"Scan \"<IndexValue2>", EvaluateDocumentName.Instance.Normalize(text.Text));
+			Assert.Equal("\"Scan \"<IndexValue2>", title.Normalize(text.Text));
 
+			// A title built from every entry is kept (OK), reopened and kept again.
+			foreach (BarItem entry in Entries(titleMenu.ItemLinks))
+				EvaluateText.UpdateText(text, entry);
+			string kept = title.Normalize(text.Text);
+			Assert.Equal(kept, title.Normalize(title.Localize(kept)));
+
+			// The date format is built from its pieces.
 			BarItem[] dates = dateMenu.ItemLinks.Select(l => l.Item).ToArray();
-			Assert.Equal(new[] { "Day (DD)", "Month (MM)", "Year (YYYY)", "Any Character (?)", "Formats", "Clear" }, dates.Select(i => i.Caption));
-			text.Text = "";
-			EvaluateText.UpdateText(text, ((BarSubItem)dates[4]).ItemLinks.First().Item);
-			Assert.Equal("DD?MM?YYYY", text.Text);
-			EvaluateText.UpdateText(text, dates[5]);
-			Assert.Equal("", text.Text);
+			Assert.Equal(new[] { "Day (DD)", "Month (MM)", "Year (YYYY)", "Any Character (?)", "Clear" }, dates.Select(i => i.Caption));
+			foreach (int piece in new[] { 4, 2, 3, 1, 3, 0 })
+				EvaluateText.UpdateText(text, dates[piece]);
+			Assert.Equal("YYYY?MM?DD", text.Text);
 		}
 	}
 }

@@ -16,7 +16,10 @@ namespace GALRANIA.Common
 		internal static event EventHandler Expired;
 
 		/// <summary>The settings of the connector created last.</summary>
-		internal static ExportConnectorSettings Instance { get; private set; }
+		internal static ExportConnectorSettings Instance
+		{
+			get { return m_Instance; }
+		}
 
 		/// <summary>
 		/// Create the connector's settings from the host's licence data and the activation code saved
@@ -24,7 +27,7 @@ namespace GALRANIA.Common
 		/// </summary>
 		internal static void CreateInstance(string stringId, string serialNumber, int licenseLevel)
 		{
-			Instance = new ExportConnectorSettings(stringId, serialNumber, licenseLevel);
+			m_Instance = new ExportConnectorSettings(stringId, serialNumber, licenseLevel);
 		}
 
 		private ExportConnectorSettings(string stringId, string serialNumber, int licenseLevel)
@@ -32,13 +35,13 @@ namespace GALRANIA.Common
 			m_FileName = Path.Combine(Path.GetDirectoryName(Utilities.GetSpecialName(Utilities.SpecialName.ExportLogDirectory, stringId)), "Activation.dat");
 			ExpressId = serialNumber;
 			ExpressActivated = !string.IsNullOrEmpty(serialNumber) && 0 < licenseLevel;
-			ActivationCode = string.Empty;
+			m_ActivationCode = string.Empty;
 			try
 			{
 				using (FileStream input = File.OpenRead(m_FileName))
 				using (Deserializer d = new Deserializer(input))
 				{
-					ActivationCode = d.ReadString();
+					m_ActivationCode = d.ReadString();
 					m_ExpiryDate = DateTime.FromBinary(Convert.ToInt64(d.ReadString()));
 				}
 			}
@@ -69,7 +72,7 @@ namespace GALRANIA.Common
 		internal bool CheckActivated()
 		{
 			bool wasActivated = IsActivated;
-			IsActivated = ExpressActivated && CB.LicenseServer.Verify(ExpressId, ActivationCode);
+			m_IsActivated = ExpressActivated && CB.LicenseServer.Verify(ExpressId, ActivationCode);
 			if (IsActivated && !wasActivated && null != Activated)
 				Activated(this, EventArgs.Empty);
 			if (IsExpired && null != Expired)
@@ -84,10 +87,16 @@ namespace GALRANIA.Common
 		internal readonly bool ExpressActivated;
 
 		/// <summary>The activation code entered for this connector.</summary>
-		internal string ActivationCode { get; private set; }
+		internal string ActivationCode
+		{
+			get { return m_ActivationCode; }
+		}
 
 		/// <summary>True once the licence server accepted the activation code.</summary>
-		internal bool IsActivated { get; private set; }
+		internal bool IsActivated
+		{
+			get { return m_IsActivated; }
+		}
 
 		/// <summary>True for a trial activation, which ends on its expiry date.</summary>
 		internal bool IsExpiring
@@ -100,7 +109,10 @@ namespace GALRANIA.Common
 			get { return IsExpiring && DateTime.Now > m_ExpiryDate; }
 		}
 
+		private static ExportConnectorSettings m_Instance;
 		private readonly string m_FileName;
+		private string m_ActivationCode;
+		private bool m_IsActivated;
 		private DateTime m_ExpiryDate = DateTime.MinValue;
 	}
 }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace GALRANIA.Common
 {
 	/// <summary>
@@ -7,30 +5,38 @@ namespace GALRANIA.Common
 	/// </summary>
 	internal static class Mime
 	{
-		private static readonly Dictionary<string, string> Types = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase)
-		{
-			{ ".tif", "image/tiff" },
-			{ ".tiff", "image/tiff" },
-			{ ".pdf", "application/pdf" },
-			{ ".jpg", "image/jpeg" },
-			{ ".jpeg", "image/jpeg" },
-			{ ".png", "image/png" },
-			{ ".gif", "image/gif" },
-			{ ".bmp", "image/bmp" },
-			{ ".txt", "text/plain" },
-			{ ".xml", "text/xml" },
-			{ ".htm", "text/html" },
-			{ ".html", "text/html" }
-		};
-
 		/// <summary>
 		/// The MIME type of a file extension (with its dot); an unknown extension gives the generic
 		/// binary type.
 		/// </summary>
 		internal static string Type(string extension)
 		{
-			string type;
-			return Types.TryGetValue(extension, out type) ? type : "application/octet-stream";
+			switch (extension.ToLowerInvariant())
+			{
+				case ".tif":
+				case ".tiff":
+					return "image/tiff";
+				case ".pdf":
+					return "application/pdf";
+				case ".jpg":
+				case ".jpeg":
+					return "image/jpeg";
+				case ".png":
+					return "image/png";
+				case ".gif":
+					return "image/gif";
+				case ".bmp":
+					return "image/bmp";
+				case ".txt":
+					return "text/plain";
+				case ".xml":
+					return "text/xml";
+				case ".htm":
+				case ".html":
+					return "text/html";
+				default:
+					return "application/octet-stream";
+			}
 		}
 	}
 }

@@ -74,8 +74,10 @@ namespace GALRANIA.Common
 					stamped.SetResolution(page.HorizontalResolution, page.VerticalResolution);
 					using (Graphics g = Graphics.FromImage(stamped))
 					using (Font font = new Font(FontFamily.GenericSansSerif, page.Width / 16, FontStyle.Bold, GraphicsUnit.Pixel))
-					using (StringFormat format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+					using (StringFormat format = new StringFormat())
 					{
+						format.Alignment = StringAlignment.Center;
+						format.LineAlignment = StringAlignment.Center;
 						g.DrawImage(page, 0, 0, page.Width, page.Height);
 						RectangleF band = new RectangleF(0, page.Height * 0.4f, page.Width, page.Height * 0.2f);
 						g.FillRectangle(Brushes.Red, band);
