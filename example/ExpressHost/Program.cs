@@ -38,10 +38,7 @@ namespace ExpressHost
                 connector.DeserializeSettings(input);
             FolderJob job = FolderJob.Load(args[2]);
             List<IExporter> exporters = new List<IExporter> { new TiffConverter() };
-            Dictionary<string, string> releaseData = new Dictionary<string, string>
-            {
-                { "CurrentBatchName", job.Batch.Name }, { "CurrentDocumentNumber", "1" }, { "CurrentPageNumber", "1" }
-            };
+            Dictionary<string, string> releaseData = ReleaseData(job);
             IApplication licenseData = new HostApplication();
             if (args[0] == "release")
                 return Release(connector, exporters, job, releaseData, licenseData);
@@ -52,7 +49,17 @@ namespace ExpressHost
             return 0;
         }
 
-        private static int Release(PelviRel.ExportConnector connector, List<IExporter> exporters, FolderJob job,
+        /// <summary>The host's release data of a batch.</summary>
+        public static Dictionary<string, string> ReleaseData(FolderJob job)
+        {
+            return new Dictionary<string, string>
+            {
+                { "CurrentBatchName", job.Batch.Name }, { "CurrentDocumentNumber", "1" }, { "CurrentPageNumber", "1" }
+            };
+        }
+
+        /// <summary>Releases the whole batch: 0 on success; on a failure, 1 with the message on the error output.</summary>
+        public static int Release(PelviRel.ExportConnector connector, List<IExporter> exporters, FolderJob job,
             Dictionary<string, string> releaseData, IApplication licenseData)
         {
             IBatch batch = job.Batch;

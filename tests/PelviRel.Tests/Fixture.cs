@@ -24,7 +24,7 @@ namespace PelviRel.Tests
 	{
 		internal readonly string Folder = Path.Combine(Path.GetTempPath(), "PelviRel.Tests", Guid.NewGuid().ToString("N"));
 		internal readonly string Store;
-		internal readonly IList<IExporter> Exporters = new List<IExporter> { new TiffConverter() };
+		internal readonly List<IExporter> Exporters = new List<IExporter> { new TiffConverter() };
 		/// <summary>The handle of the sample store's collection Inbox.</summary>
 		internal const string InboxId = "Collection-1";
 
@@ -66,11 +66,6 @@ namespace PelviRel.Tests
 				}
 			}
 			return FolderJob.Load(batch);
-		}
-
-		internal static Dictionary<string, string> ReleaseData(FolderJob job)
-		{
-			return new Dictionary<string, string> { { "CurrentBatchName", job.Batch.Name } };
 		}
 
 		/// <summary>A content type as the server describes it.</summary>
@@ -118,36 +113,44 @@ namespace PelviRel.Tests
 			return connector;
 		}
 
-		/// <summary>The host's release of a whole batch; a failure ends the release as failed and is thrown.</summary>
-		internal void Export(ExportConnector connector, FolderJob job)
+		/// <summary>The example host's release of a whole batch: the failure it reports, or null.</summary>
+		private string Release(ExportConnector connector, FolderJob job)
 		{
+			TextWriter output = Console.Out, error = Console.Error;
+			StringWriter report = new StringWriter();
+			Console.SetOut(TextWriter.Null);
+			Console.SetError(report);
 			try
 			{
-				connector.StartRelease(Exporters, job.IndexFields, ReleaseData(job), new HostApplication());
-				connector.StartBatch(job.Batch);
-				for (int d = 1; d <= job.Batch.DocumentCount; d++)
-					connector.Release(job.Batch.GetDocument(d));
-				connector.EndBatch(job.Batch, null, ReleaseResult.Successful);
+				int exitCode = Program.Release(connector, Exporters, job, Program.ReleaseData(job), new HostApplication());
+				return 0 == exitCode ? null : report.ToString().Trim().Replace("Export failed: ", "");
 			}
-			catch (Exception)
+			finally
 			{
-				connector.EndRelease(null, ReleaseResult.Failed);
-				throw;
+				Console.SetOut(output);
+				Console.SetError(error);
 			}
-			connector.EndRelease(null, ReleaseResult.Successful);
+		}
+
+		internal void Export(ExportConnector connector, FolderJob job)
+		{
+			Assert.Null(Release(connector, job));
 		}
 
 		/// <summary>The message of a failed export.</summary>
 		internal string Refusal(DocuShareSettings settings, FolderJob job)
 		{
-			return Assert.Throws<Exception>(() => Export(Connector(settings), job)).Message;
+			string failure = Release(Connector(settings), job);
+			Assert.NotNull(failure);
+			return failure;
 		}
 
-		/// <summary>The stored items of a class, each its properties by key.</summary>
+		/// <summary>The stored items of a class, each its properties by key, in the order they were made.</summary>
 		internal List<Dictionary<string, string>> Items(string itemClass)
 		{
-			return Directory.GetFiles(Store, itemClass + "-*.properties").OrderBy(f => f.Length).ThenBy(f => f)
-				.Select(f => File.ReadAllLines(f).Where(l => l.Contains('=')).ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1)))
+			Interop.DSServerMap.Store store = new Interop.DSServerMap.Store(Store);
+			return store.Handles().Where(h => h.StartsWith(itemClass + "-"))
+				.Select(h => store.Read(h).ToDictionary(p => p.Key, p => p.Value))
 				.ToList();
 		}
 
@@ -163,32 +166,54 @@ namespace PelviRel.Tests
 	/// </summary>
 	internal static class Ui
 	{
-		internal static void Run(Action run, params Func<Form, bool>[] steps)
+		/// <summary>How long a step may wait for its window before the windows are closed and the test fails.</summary>
+		private static readonly TimeSpan TimeOut = TimeSpan.FromSeconds(30);
+
+		/// <summary>A step on a window of a type, named for the failure message.</summary>
+		internal sealed class Step
 		{
-			Queue<Func<Form, bool>> queue = new Queue<Func<Form, bool>>(steps);
-			bool busy = false;
+			internal string Window;
+			internal Func<Form, bool> Act;
+		}
+
+		internal static void Run(Action run, params Step[] steps)
+		{
+			Queue<Step> queue = new Queue<Step>(steps);
+			bool busy = false, timedOut = false;
+			DateTime waitStart = DateTime.Now;
 			using (Timer timer = new Timer { Interval = 100 })
 			{
 				timer.Tick += (sender, e) =>
 				{
 					Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
-					if (busy || null == form || 0 == queue.Count)
+					if (busy || null == form)
 						return;
 					busy = true;
-					if (queue.Peek()(form))
+					if (DateTime.Now - waitStart > TimeOut)
+					{
+						// Closing every window that shows up lets the code under test return.
+						timedOut = true;
+						form.Close();
+					}
+					else if (0 < queue.Count && queue.Peek().Act(form))
+					{
 						queue.Dequeue();
+						waitStart = DateTime.Now;
+					}
 					busy = false;
 				};
 				timer.Start();
 				run();
 			}
-			Assert.Empty(queue);
+			if (0 < queue.Count)
+				Assert.Fail("Waited in vain for the window " + queue.Peek().Window);
+			Assert.False(timedOut, "A window stayed open after the last step.");
 		}
 
 		/// <summary>A step that waits for a window of type T.</summary>
-		internal static Func<Form, bool> On<T>(Func<T, bool> step) where T : Form
+		internal static Step On<T>(Func<T, bool> step) where T : Form
 		{
-			return form => form is T && step((T)form);
+			return new Step { Window = typeof(T).Name, Act = form => form is T && step((T)form) };
 		}
 
 		internal static T Find<T>(Form form, string name) where T : Control

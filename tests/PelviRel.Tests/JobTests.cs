@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
+using System.Reflection;
 using ExpressHost;
 using GALRANIA.Common;
 using Kofax.Eclipse.Base;
+using PelviRel.DocuShare;
 using Xunit;
 
 namespace PelviRel.Tests
@@ -20,7 +21,7 @@ namespace PelviRel.Tests
 		public void IdentifiesTheConnector()
 		{
 			ExportConnector connector = new ExportConnector();
-			Assert.Equal(new Guid(typeof(ExportConnector).Assembly.GetCustomAttributes(typeof(GuidAttribute), false).Cast<GuidAttribute>().Single().Value), connector.Id);
+			Assert.Equal(new Guid("6F1C2B7E-4D38-4A5B-9E0F-3C8D7A21B654"), connector.Id);
 			Assert.Equal("DocuShare", connector.Name);
 			Assert.Equal("Export to DocuShare", connector.Description);
 			Assert.Equal(ReleaseMode.MultiPage, connector.WorkingMode);
@@ -84,26 +85,28 @@ namespace PelviRel.Tests
 				FolderJob job = fixture.Batch(1);
 
 				string question = null;
-				Ui.Run(() => Assert.Equal("Export cancelled by user.", fixture.Refusal(settings, job)), form => { question = Ui.Text(form); return Ui.Click(form, "No"); });
+				Ui.Run(() => Assert.Equal("Export cancelled by user.", fixture.Refusal(settings, job)), Ui.On<SupraMessageBox>(m => { question = Ui.Text(m); return Ui.Click(m, "No"); }));
 				Assert.Contains(logDirectory, question);
 				Assert.False(Directory.Exists(logDirectory));
 
-				Ui.Run(() => fixture.Export(Fixture.Connector(settings), job), form => Ui.Click(form, "Yes"));
+				Ui.Run(() => fixture.Export(Fixture.Connector(settings), job), Ui.On<SupraMessageBox>(m => Ui.Click(m, "Yes")));
 				Assert.Equal(new[] { "String", "N-1" }, File.ReadAllLines(Path.Combine(logDirectory, "Update_Field_doc_number.log")));
 				Assert.Equal("0", File.ReadAllText(Path.Combine(logDirectory, "GetFolder_Folders.log")).Trim());
 			}
 		}
 
 		[Fact]
-		public void CustomizeSettingsDropsTheConverterUntilTheNextRelease()
+		public void CustomizeSettingsClosesTheSessionAndTheNextReleaseExports()
 		{
 			using (Fixture fixture = new Fixture())
 			{
 				FolderJob job = fixture.Batch(1);
 				ExportConnector connector = Fixture.Connector(fixture.Settings());
-				connector.StartRelease(fixture.Exporters, job.IndexFields, Fixture.ReleaseData(job), new HostApplication());
+				IDestination destination = (IDestination)typeof(ExportConnector).GetField("m_DocuShare", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(connector);
+				connector.StartRelease(fixture.Exporters, job.IndexFields, Program.ReleaseData(job), new HostApplication());
+				Assert.True(destination.Connected);
 				connector.CustomizeSettings(fixture.Exporters, job, new HostApplication());
-				Assert.Throws<NullReferenceException>(() => connector.Release(job.Batch.GetDocument(1)));
+				Assert.False(destination.Connected);
 				connector.EndRelease(null, ReleaseResult.Failed);
 
 				fixture.Export(connector, job);

@@ -56,12 +56,12 @@ namespace PelviRel.Tests
 		[Theory]
 		[InlineData(new byte[0])]
 		[InlineData(new byte[] { 4, 0, 0, 0, 0 })]
-		[InlineData(new byte[] { 3, 0, 0, 0, 4, (byte)'f', (byte)'i' })]
+		[InlineData(new byte[] { 3, 0, 0, 0, 2, (byte)'f', (byte)'i', 1, 2, (byte)'u', (byte)'s' })]
 		public void FallsBackToDefaultSettings(byte[] data)
 		{
 			DocuShareSettings settings = DocuShareSettings.Deserialize(ExportConnector.StringId, new MemoryStream(data));
-			Assert.Equal(new object[] { "", "DocuShare", new Guid("{2B1F36CB-D295-45c4-85CB-11D743DFDBE4}"), "", "<BatchName>\"/\"<DocNumberWithZero[8]>", 0, "YYYYMMDD" },
-				new object[] { settings.Url, settings.Domain, settings.FileType, settings.Repository, settings.DocumentName, settings.IndexFieldMapping.Count, settings.DateFormat });
+			Assert.Equal(new object[] { "", false, "", "DocuShare", new Guid("{2B1F36CB-D295-45c4-85CB-11D743DFDBE4}"), "", "<BatchName>\"/\"<DocNumberWithZero[8]>", 0, "YYYYMMDD" },
+				new object[] { settings.Url, settings.Connected, settings.UserName, settings.Domain, settings.FileType, settings.Repository, settings.DocumentName, settings.IndexFieldMapping.Count, settings.DateFormat });
 		}
 
 		#endregion
@@ -137,7 +137,7 @@ namespace PelviRel.Tests
 				ExportConnector connector = Fixture.Connector(fixture.Settings());
 				try
 				{
-					connector.StartRelease(fixture.Exporters, job.IndexFields, Fixture.ReleaseData(job), new HostApplication());
+					connector.StartRelease(fixture.Exporters, job.IndexFields, Program.ReleaseData(job), new HostApplication());
 					Exception e = Record.Exception(() => connector.StartBatch(job.Batch));
 					Assert.Equal(refused, null != e);
 					if (refused)

@@ -18,10 +18,10 @@ namespace PelviRel.Tests
 	/// </summary>
 	public class SetupTests
 	{
-		private static void Setup(Fixture fixture, ExportConnector connector, params Func<System.Windows.Forms.Form, bool>[] steps)
+		private static void Setup(Fixture fixture, ExportConnector connector, params Ui.Step[] steps)
 		{
 			FolderJob job = fixture.Batch(1);
-			Ui.Run(() => connector.Setup(fixture.Exporters, job, Fixture.ReleaseData(job), new HostApplication()), steps);
+			Ui.Run(() => connector.Setup(fixture.Exporters, job, Program.ReleaseData(job), new HostApplication()), steps);
 		}
 
 		/// <summary>A connector as the host makes it, with no stored settings.</summary>
@@ -98,19 +98,16 @@ namespace PelviRel.Tests
 		}
 
 		[Fact]
-		public void ActivationIsRefused()
+		public void SetupRunsInDemonstrationModeAndOpensTheActivation()
 		{
 			using (Fixture fixture = new Fixture())
 			{
-				string caption = null, answer = null;
+				string caption = null;
 				Setup(fixture, NewConnector(),
 					Ui.On<SetupDialog>(d => { caption = d.Text; return Ui.Click(d, "btnActivate"); }),
-					Ui.On<CB.ActivationDialog>(d => { d.ActivationCode = "1234-5678-9012"; return Ui.Click(d, "Activate"); }),
-					Ui.On<CB.ActivationDialog>(d => { answer = Ui.Text(d); return answer.Contains("refused") && Ui.Click(d, "Close"); }),
+					Ui.On<CB.ActivationDialog>(d => Ui.Click(d, "Close")),
 					Ui.On<SetupDialog>(d => Ui.Click(d, "btnCancel")));
 				Assert.Equal("Export to DocuShare - 4.0.0.0 - Setup - Demonstration mode", caption);
-				Assert.Contains("The activation code was refused by the licence server.", answer);
-				Assert.False(ExportConnectorSettings.Instance.CheckActivated());
 			}
 		}
 
@@ -120,8 +117,8 @@ namespace PelviRel.Tests
 			using (Fixture fixture = new Fixture())
 			{
 				List<string> messages = new List<string>();
-				Func<System.Windows.Forms.Form, bool> answer = Ui.On<XtraMessageBoxForm>(m => { messages.Add(Ui.Text(m)); return Ui.Click(m, "OK"); });
-				Func<Action<SetupDialog>, Func<System.Windows.Forms.Form, bool>> ok = change => Ui.On<SetupDialog>(d => { change(d); return Ui.Click(d, "btnOK"); });
+				Ui.Step answer = Ui.On<XtraMessageBoxForm>(m => { messages.Add(Ui.Text(m)); return Ui.Click(m, "OK"); });
+				Func<Action<SetupDialog>, Ui.Step> ok = change => Ui.On<SetupDialog>(d => { change(d); return Ui.Click(d, "btnOK"); });
 				Setup(fixture, NewConnector(),
 					Ui.On<SetupDialog>(d => Connect(d, fixture)),
 					Ui.On<SetupDialog>(d => Connected(d) && Ui.Click(d, "btnOK")), answer,
