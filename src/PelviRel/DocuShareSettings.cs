@@ -61,7 +61,7 @@ namespace PelviRel
 							for (int i = d.ReadInt32(); 0 <= --i; )
 								IndexFieldMapping.Add(d.ReadString(), d.ReadString());
 							// Format 0 stored no date format, so a fixed default is assigned.
-							DateFormat = "YYYYDDMM";
+							DateFormat = "YYYYMMDD";
 							break;
 						case 1:
 							Url = d.ReadString();
@@ -207,39 +207,41 @@ namespace PelviRel
 			string logDirectory = Utilities.GetSpecialName(Utilities.SpecialName.ExportLogDirectory, stringId);
 
 			// Display the settings panel.
-			SetupDialog settings = new SetupDialog(logDirectory, Log, exporters, job, releaseData, licenseData);
-			settings.Url = this.Url;
-			settings.UserName = this.UserName;
-			settings.Password = Password;
-			settings.Domain = this.Domain;
-			settings.FileType = this.FileType;
-			settings.Repository = this.Repository;
-			settings.RepositoryId = this.RepositoryId;
-			settings.DocumentName = this.DocumentName;
-			settings.ContentType = this.ExportContentType;
-			// The dialog is given the same dictionary object, so edits it makes in place may
-			// remain even when it is cancelled.
-			settings.IndexFieldMapping = this.IndexFieldMapping;
-			settings.DateFormat = this.DateFormat;
-
-			// Show the dialog.
-			if (DialogResult.OK == settings.ShowDialog(Connected))
+			using (SetupDialog settings = new SetupDialog(logDirectory, Log, exporters, job, releaseData, licenseData))
 			{
-				// Only OK copies the dialog's values back; any other result keeps the settings as
-				// they were.
-				Url = settings.Url;
-				Connected = settings.Connected;
-				UserName = settings.UserName;
-				Password = settings.Password;
-				Domain = settings.Domain;
-				Log = settings.Log;
-				FileType = settings.FileType;
-				Repository = settings.Repository;
-				RepositoryId = settings.RepositoryId;
-				DocumentName = settings.DocumentName;
-				ExportContentType = settings.ContentType;
-				IndexFieldMapping = settings.IndexFieldMapping;
-				DateFormat = settings.DateFormat;
+				settings.Url = this.Url;
+				settings.UserName = this.UserName;
+				settings.Password = Password;
+				settings.Domain = this.Domain;
+				settings.FileType = this.FileType;
+				settings.Repository = this.Repository;
+				settings.RepositoryId = this.RepositoryId;
+				settings.DocumentName = this.DocumentName;
+				settings.ContentType = this.ExportContentType;
+				// The dialog is given the same dictionary object, so edits it makes in place may
+				// remain even when it is cancelled.
+				settings.IndexFieldMapping = this.IndexFieldMapping;
+				settings.DateFormat = this.DateFormat;
+
+				// Show the dialog.
+				if (DialogResult.OK == settings.ShowDialog(Connected))
+				{
+					// Only OK copies the dialog's values back; any other result keeps the settings as
+					// they were.
+					Url = settings.Url;
+					Connected = settings.Connected;
+					UserName = settings.UserName;
+					Password = settings.Password;
+					Domain = settings.Domain;
+					Log = settings.Log;
+					FileType = settings.FileType;
+					Repository = settings.Repository;
+					RepositoryId = settings.RepositoryId;
+					DocumentName = settings.DocumentName;
+					ExportContentType = settings.ContentType;
+					IndexFieldMapping = settings.IndexFieldMapping;
+					DateFormat = settings.DateFormat;
+				}
 			}
 		}
 

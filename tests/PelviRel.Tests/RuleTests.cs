@@ -49,7 +49,7 @@ namespace PelviRel.Tests
 			}
 			stream.Position = 0;
 			DocuShareSettings settings = DocuShareSettings.Deserialize(ExportConnector.StringId, stream);
-			Assert.Equal(new object[] { "file:///store", true, "scanner", "secret", 0 < format ? "Domain" + format : "DocuShare", true, Guid.Empty, "/Inbox", "", "<BatchName>", 2 == format ? "Document" : "", "Number", 0 < format ? "DD?MM?YYYY" : "YYYYDDMM" },
+			Assert.Equal(new object[] { "file:///store", true, "scanner", "secret", 0 < format ? "Domain" + format : "DocuShare", true, Guid.Empty, "/Inbox", "", "<BatchName>", 2 == format ? "Document" : "", "Number", 0 < format ? "DD?MM?YYYY" : "YYYYMMDD" },
 				new object[] { settings.Url, settings.Connected, settings.UserName, settings.Password, settings.Domain, settings.Log, settings.FileType, settings.Repository, settings.RepositoryId, settings.DocumentName, settings.ExportContentType.Id, settings.IndexFieldMapping["doc_number"], settings.DateFormat });
 		}
 
@@ -90,7 +90,9 @@ namespace PelviRel.Tests
 			Assert.Equal(stored, title.Normalize(title.Localize(stored)));
 			Assert.Equal("\"Plain\"", title.Normalize("Plain"));
 			Assert.Equal(string.Empty, title.Normalize(""));
-			Assert.ThrowsAny<Exception>(() => title.Normalize("a\"b"));
+			// A typed quote is kept as the <Quote> tag and shown again as a quote.
+			Assert.Equal("\"a\"<Quote>\"b\"", title.Normalize("a\"b"));
+			Assert.Equal("a\"b", title.Localize(title.Normalize("a\"b")));
 			Assert.ThrowsAny<Exception>(() => title.Normalize("{Unknown}"));
 		}
 
@@ -160,12 +162,12 @@ namespace PelviRel.Tests
 			return server;
 		}
 
-		private static void Upload(Fixture fixture, DestDocuShare server, string title, Dictionary<string, string> values, string dateFormat)
+		private static void Upload(Fixture fixture, DestDocuShare server, string title, Dictionary<string, string> values, string dateFormat, string collection = "/Inbox", string collectionId = Fixture.InboxId)
 		{
 			string file = Path.Combine(fixture.Folder, "upload.tif");
 			File.WriteAllText(file, "content");
 			ContentType patient = server.GetTypes().Single(t => t.Id == "PatientRecord");
-			server.UploadFile(file, patient, "/Inbox", Fixture.InboxId, title, values, dateFormat);
+			server.UploadFile(file, patient, collection, collectionId, title, values, dateFormat);
 		}
 
 		private static Dictionary<string, string> Patient(string field, string value)
@@ -211,6 +213,13 @@ namespace PelviRel.Tests
 				Assert.Equal(new[] { "Ann", "P1", "1980-01-31", "0,2", "true", "999", "72", "Dr. Who", "image/tiff" },
 					new[] { stored["title"], stored["patient_id"], stored["birth_date"], stored["ward"], stored["insured"], stored["visit_count"], stored["weight_kg"], stored["author"], stored["mimetype"] });
 				Assert.False(stored.ContainsKey("record_url"));
+
+				// Where the schema sets no maximum, a larger value is taken.
+				string schemas = Path.Combine(fixture.Store, "schemas.xml");
+				File.WriteAllText(schemas, File.ReadAllText(schemas).Replace("<maximum>999</maximum>", ""));
+				values["visit_count"] = "1000";
+				Upload(fixture, Open(fixture), "Bob", values, "YYYY?MM?DD");
+				Assert.Equal("1000", fixture.Items("PatientRecord")[1]["visit_count"]);
 			}
 		}
 
@@ -239,10 +248,12 @@ namespace PelviRel.Tests
 				DestDocuShare server = Open(fixture);
 				Upload(fixture, server, "A/B/One", Patient("notes", "1"), "YYYY?MM?DD");
 				Upload(fixture, server, "A/B/Two", Patient("notes", "2"), "YYYY?MM?DD");
+				// The same directory in another collection is another collection.
+				Upload(fixture, server, "A/B/Four", Patient("notes", "4"), "YYYY?MM?DD", "/Inbox/A", "Collection-2");
 				Upload(fixture, Open(fixture), "A/C/Three", Patient("notes", "3"), "YYYY?MM?DD");
 				List<Dictionary<string, string>> collections = fixture.Items("Collection");
-				Assert.Equal(new[] { "Inbox/Server", "A/Collection-1", "B/Collection-2", "C/Collection-2" }, collections.Select(c => c["title"] + "/" + c["parent"]));
-				Assert.Equal(new[] { "Collection-3", "Collection-3", "Collection-6" }, fixture.Items("PatientRecord").Select(d => d["parent"]));
+				Assert.Equal(new[] { "Inbox/Server", "A/Collection-1", "B/Collection-2", "A/Collection-2", "B/Collection-6", "C/Collection-2" }, collections.Select(c => c["title"] + "/" + c["parent"]));
+				Assert.Equal(new[] { "Collection-3", "Collection-3", "Collection-7", "Collection-9" }, fixture.Items("PatientRecord").Select(d => d["parent"]));
 			}
 		}
 

@@ -130,6 +130,13 @@ namespace PelviRel.Tests
 					ok(d => d.DateFormat = "DDMMDD"), answer,
 					ok(d => d.DateFormat = "YYYY?DD"), answer,
 					Ui.On<SetupDialog>(d => Ui.Click(d, "btnCancel")));
+				// A stored file type that no exporter offers leaves none selected.
+				DocuShareSettings unknown = fixture.Settings();
+				unknown.FileType = Guid.NewGuid();
+				Setup(fixture, Fixture.Connector(unknown),
+					Ui.On<SetupDialog>(d => Connect(d, fixture)),
+					Ui.On<SetupDialog>(d => Connected(d) && Ui.Click(d, "btnOK")), answer,
+					Ui.On<SetupDialog>(d => Ui.Click(d, "btnCancel")));
 				Assert.Equal(new[]
 				{
 					"Please Browse to select a collection.",
@@ -139,7 +146,8 @@ namespace PelviRel.Tests
 					"Property 'Document Number' is required and must be mapped.",
 					"Unexpected date format: invalid character: /MM/YYYY.",
 					"Unexpected date format: the day is defined twice.",
-					"Unexpected date format: missing the month."
+					"Unexpected date format: missing the month.",
+					"Please select the file type."
 				}, messages);
 			}
 		}

@@ -174,12 +174,8 @@ namespace GALRANIA.Common
                 return String.Empty;
             }
 
-            if (localizedText.IndexOf('"') != -1)
-            {
-                throw new Exception();
-            }
-
             string newText = localizedText;
+            // A quote typed in the text is kept as the <Quote> tag between two literals.
             newText = newText.Replace("\"", "\"<Quote>\"");
             // Options are matched from last to first, so where values overlap a later option's
             // value wins.

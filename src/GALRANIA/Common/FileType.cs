@@ -142,9 +142,9 @@ namespace GALRANIA.Common
 		public override string ToString()
 		{
 			// The text before the first space in the description is used as a prefix, so "PDF
-			// Image file" with name "X" becomes "PDF - X"; a description with no space makes
-			// Substring throw.
-			return string.Format("{0} - {1}", Description.Substring(0, Description.IndexOf(' ')), Name);
+			// Image file" with name "X" becomes "PDF - X"; a description with no space is used
+			// whole.
+			return string.Format("{0} - {1}", Description.Split(' ')[0], Name);
 		}
 
 		/// <summary>

@@ -28,11 +28,13 @@ namespace GALRANIA.Common
 
         internal static DialogResult Show(UserLookAndFeel lookAndFeel, String text, String caption, int defaultButton)
         {
-            SupraMessageBox form = new SupraMessageBox();
-            // The constructor does not call this, so each Show must, or TopMost and the Load
-            // handler are never set.
-            form.InitializeComponent();
-            return form.ShowMessageBoxDialog(new XtraMessageBoxArgs(lookAndFeel, (IWin32Window)null, text, caption, new DialogResult[] { DialogResult.Yes, DialogResult.No }, SystemIcons.Question, defaultButton));
+            using (SupraMessageBox form = new SupraMessageBox())
+            {
+                // The constructor does not call this, so each Show must, or TopMost and the Load
+                // handler are never set.
+                form.InitializeComponent();
+                return form.ShowMessageBoxDialog(new XtraMessageBoxArgs(lookAndFeel, (IWin32Window)null, text, caption, new DialogResult[] { DialogResult.Yes, DialogResult.No }, SystemIcons.Question, defaultButton));
+            }
         }
 
         /// <summary>
@@ -55,9 +57,11 @@ namespace GALRANIA.Common
             {
                 return Show(lookAndFeel, text, caption);
             }
-            SupraMessageBox form = new SupraMessageBox();
-            form.InitializeComponent();
-            return form.ShowMessageBoxDialog(new XtraMessageBoxArgs(lookAndFeel, (IWin32Window)null, text, caption, new DialogResult[] { DialogResult.OK }, icon, 0));
+            using (SupraMessageBox form = new SupraMessageBox())
+            {
+                form.InitializeComponent();
+                return form.ShowMessageBoxDialog(new XtraMessageBoxArgs(lookAndFeel, (IWin32Window)null, text, caption, new DialogResult[] { DialogResult.OK }, icon, 0));
+            }
         }
 
         #endregion

@@ -41,18 +41,22 @@ namespace GALRANIA.Common
 		/// </summary>
 		internal static void Close()
 		{
-			// Was the directory initialized by a preceding Open method call?
-			if (!String.IsNullOrEmpty(m_Path))
+			// The same lock as Open, so a close cannot interleave with an open or another close.
+			lock (NewInstanceLock)
 			{
-				// Have all references to the directory been released?
-				if (0 == --m_Clients)
+				// Was the directory initialized by a preceding Open method call?
+				if (!String.IsNullOrEmpty(m_Path))
 				{
-					// The shared directory is deleted only when the last client closes, and that
-					// reset lets the next Open start over.
-					Utilities.DeleteDirectory(m_Path);
-					m_Path = String.Empty;
-					m_ShortPath = String.Empty;
-					m_FileNumber = 0;
+					// Have all references to the directory been released?
+					if (0 == --m_Clients)
+					{
+						// The shared directory is deleted only when the last client closes, and that
+						// reset lets the next Open start over.
+						Utilities.DeleteDirectory(m_Path);
+						m_Path = String.Empty;
+						m_ShortPath = String.Empty;
+						m_FileNumber = 0;
+					}
 				}
 			}
 		}

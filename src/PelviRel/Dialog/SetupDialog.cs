@@ -434,11 +434,12 @@ namespace PelviRel.Dialog {
         /// Display a dialog to allow the user to select the repository
         /// </summary>
         private void btnRepository_Click(object sender, EventArgs e) {
-            BrowseFolderDialog Dialog = new BrowseFolderDialog(m_DocuShare);
-            Dialog.Folder = txtRepository.Text;
-            if (DialogResult.OK == Dialog.ShowDialog()) {
-                txtRepository.Text = Dialog.Folder;
-                m_CollectionId = Dialog.FolderId;
+            using (BrowseFolderDialog Dialog = new BrowseFolderDialog(m_DocuShare)) {
+                Dialog.Folder = txtRepository.Text;
+                if (DialogResult.OK == Dialog.ShowDialog()) {
+                    txtRepository.Text = Dialog.Folder;
+                    m_CollectionId = Dialog.FolderId;
+                }
             }
         }
         /// <summary>
@@ -506,6 +507,10 @@ namespace PelviRel.Dialog {
             DialogResult = DialogResult.None;
             try {
                 CheckConnectionSettings();
+                if (null == lstFileType.SelectedItem) {
+                    lstFileType.Focus();
+                    throw new Exception("Please select the file type.");
+                }
                 if (string.IsNullOrEmpty(Repository)) {
                     txtRepository.Focus();
                     throw new Exception("Please Browse to select a collection.");

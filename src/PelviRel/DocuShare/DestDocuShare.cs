@@ -160,7 +160,7 @@ namespace PelviRel.DocuShare
                                 IndexField field = new IndexField(property, label, (null == system), (IndexField.PropertyType)propertyType, (null != required), (null != multivalued), DestDocuShare.Int(length), DestDocuShare.Int(minimum), DestDocuShare.Int(maximum), menuOptions);
                                 type.Add(field);
 
-                                recLog.Add(field.Id + "\t" + field.Label + "\t" + field.Required + "\t" + field.PropType + "\t" + field.Required + "\t" + field.MultiValued + "\t" + field.Length + "\t" + field.Minimum + "\t" + string.Join("\t", field.MenuOptions.ToArray()));
+                                recLog.Add(field.Id + "\t" + field.Label + "\t" + field.Custom + "\t" + field.PropType + "\t" + field.Required + "\t" + field.MultiValued + "\t" + field.Length + "\t" + field.Minimum + "\t" + field.Maximum + "\t" + string.Join("\t", field.MenuOptions.ToArray()));
                             }
                         }
                     }
@@ -326,12 +326,12 @@ namespace PelviRel.DocuShare
                                     throw new Exception(string.Format("Invalid interger value for field {0}: {1}", field.Label, indexData[field.Id]), e);
                                 }
                                 // Minimum and Maximum come from Int, so a bound missing from the
-                                // schema is 0.
+                                // schema is 0; a Maximum of 0 means no maximum is applied.
                                 if (field.Minimum > intValue)
                                 {
                                     throw new Exception(string.Format("Value is too small {0}", intValue));
                                 }
-                                if (field.Maximum < intValue)
+                                if (0 != field.Maximum && field.Maximum < intValue)
                                 {
                                     throw new Exception(string.Format("Value is too large {0}", intValue));
                                 }
@@ -525,13 +525,13 @@ namespace PelviRel.DocuShare
         }
         /// <summary>
         /// Returns the handle of collection/directory, creating each missing level. Resolved
-        /// directories are cached for the session, so later files in the same directory need no
-        /// server lookups.
+        /// directories are cached for the session by collection and directory, so later files in
+        /// the same directory need no server lookups.
         /// </summary>
         private string CreatePath(string collection, string collectionId, string directory)
         {
             directory = directory.Replace('\\', '/');
-            int i = this.m_ExistingDirectories.IndexOf(directory);
+            int i = this.m_ExistingDirectories.IndexOf(collectionId + ":" + directory);
             if (0 <= i)
             {
                 return this.m_ExistingDirectoriesId[i];
@@ -582,7 +582,7 @@ namespace PelviRel.DocuShare
                 }
             }
             // Both lists are inserted at the same index so a directory and its handle stay paired.
-            this.m_ExistingDirectories.Insert(0, directory);
+            this.m_ExistingDirectories.Insert(0, collectionId + ":" + directory);
             this.m_ExistingDirectoriesId.Insert(0, folder.Handle);
             return folder.Handle;
         }

@@ -113,23 +113,23 @@ namespace PelviRel.DocuShare
 			m_Types.Add(ct);
 
 			// Dump for checking.
-			List<string> data = new List<string>();
 			// Log entries are numbered from one, so the first type is written as "Type_1".
 			int typeNo = 0;
 			foreach (ContentType type in m_Types)
 			{
-				// The data list is never cleared between types, so each log entry holds the fields
-				// of every type so far, not just the current one.
+				// Each log entry holds the fields of its own type only.
+				List<string> data = new List<string>();
 				foreach (IndexField field in type.IndexFields)
 				{
 					data.Add(field.Id + "\t" +
 						field.Label + "\t" +
-						field.Required + "\t" +
+						field.Custom + "\t" +
 						field.PropType + "\t" +
 						field.Required + "\t" +
 						field.MultiValued + "\t" +
 						field.Length + "\t" +
 						field.Minimum + "\t" +
+						field.Maximum + "\t" +
 						string.Join("\t", field.MenuOptions.ToArray()));
 				}
 				m_Log.Write("Type_" + (typeNo + 1), data);
